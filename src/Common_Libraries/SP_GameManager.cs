@@ -1,0 +1,565 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Assertions;
+
+public sealed class SP_GameManager : MonoBehaviour
+{
+    private enum RadarSweepDirectionEnum
+    {
+        LEFT,
+        RIGHT
+    }
+
+    private const string FLAK_STATUS_STANDBY_TEXT = "Aim!";
+    private const string FLAK_STATUS_AIMED_TEXT = "Aimed";
+    private const string FLAK_STATUS_ROTATING_TEXT = "Aiming...";
+    private const string FLAK_STATUS_READY_TO_FIRE_TEXT = "Fire!";
+    private const string FLAK_STATUS_FIRING_TEXT = "Firing...";
+    private const string FLAK_STATUS_RELOADING_TEXT = "Reloading...";
+
+    public GameObject leftRadarSearchLineM;
+    public GameObject rightRadarSearchLineM;
+
+    public GameObject flakVizualizationPanelM;
+    public Image flakBatteryImageM;
+    public GameObject crosshairPrefabM;
+    public Sprite availableCrosshairSpriteM;
+    public Sprite unavailableCrosshairSpriteM;
+    public GameObject defaultBulletPrefabM;
+    public GameObject fastBulletPrefabM;
+    public GameObject HEBulletPrefabM;
+    public GameObject explosionPrefabM;
+    public string explosionAnimateStateNameM;
+    public Sprite hitExplosionSpriteM;
+    public Sprite missExplosionSpriteM;
+
+    public GameObject planeVizualizationPanelM;
+    public GameObject defaultPlaneSilhouettePrefabM;
+    public GameObject defaultPlaneSilhouetteShadow1PrefabM;
+    public GameObject defaultPlaneSilhouetteShadow2PrefabM;
+
+    public GameObject[] gameLivesIconsM;
+    public Text gameScoreTextM;
+    public Text gameCreditsTextM;
+    public Button fireButtonM;
+    public Button defaultFlakBulletsButtonM;
+    public Button fastFlakBulletsButtonM;
+    public Button HEFlakBulletsButtonM;
+    public GameObject gameInfoPanelM;
+    public string blinkGameInfoPanelAnimateStateNameM;
+
+    public Common_SoundsHandler soundHandlerM;
+
+    private readonly Color FLAK_STATUS_STANDBY_COLOR = Color.green;
+    private readonly Color FLAK_STATUS_AIMED_COLOR = Color.white;
+    private readonly Color FLAK_STATUS_ROTATING_COLOR = Color.yellow;
+    private readonly Color FLAK_STATUS_READY_TO_FIRE_COLOR = Color.red;
+    private readonly Color FLAK_STATUS_FIRING_COLOR = Color.yellow;
+    private readonly Color FLAK_STATUS_RELOADING_COLOR = Color.yellow;
+
+    private int _numLivesM = 5;
+
+    private bool _pausedM = false;
+    private int _currentScoreM = 0;
+    private float _playTimeM = 0;
+    private float _lastUpdateTimeM;
+
+    private float _currentRadarSweepIntervalM;
+    private float _currentRadarSweepTimeM;
+    private GameObject _currentRadarSweepLineM;
+    private RadarSweepDirectionEnum _currentRadarSweepDirectionM = RadarSweepDirectionEnum.RIGHT;
+    private Vector3 _currentRadarSweepositionStartM = Vector3.zero;
+    private Vector3 _currentRadarSweepositionStopM = Vector3.zero;
+    private int _currentRadarSweepPositionM = -1;
+    private Vector2 _currentClickM = Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+    private bool _currentClickInitiatedWithinRadarScopeM = false;
+    private Vector2 _previousClickRadarScopeGridCoordM = Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+
+    private SP_FlakAmmoMagazine _flakAmmoMagazineM;
+    private SP_FlakBattery _flakBatteryM;
+    private SP_AirplaneSquadron _airplaneSquadronM;
+
+    private float _previousClickEndTimeM;
+
+    public delegate void GameOverNotify();
+    public event GameOverNotify OnGameOver;
+
+    void Awake()
+    {
+    }
+
+	// Use this for initialization
+	void Start ()
+    {
+        Init();
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+		if (!_pausedM)
+        {
+            if (IsGameOver)
+            {
+                if (OnGameOver != null)
+                    OnGameOver();
+                Paused = true;
+            }
+
+            float currentTime = Time.time;
+            float lastInterval = Mathf.Abs(currentTime - _lastUpdateTimeM);
+
+            _playTimeM += lastInterval;
+            _currentRadarSweepTimeM += lastInterval;
+            _lastUpdateTimeM = currentTime;
+
+            if (_currentRadarSweepTimeM > _currentRadarSweepIntervalM)
+            {
+                InitRadarSweep(_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT ? RadarSweepDirectionEnum.LEFT : RadarSweepDirectionEnum.RIGHT);
+                _airplaneSquadronM.RadarSweepChange(Common_StaticData.MiscellaneousGameSettings.SimultaneouslyDetectedPlanesNum[ScoreDependentSettingsIndex]);
+            }
+            _currentRadarSweepLineM.GetComponent<RectTransform>().anchoredPosition = Vector3.Lerp(_currentRadarSweepositionStartM, _currentRadarSweepositionStopM, _currentRadarSweepTimeM / _currentRadarSweepIntervalM);
+            int radarSweepCurrentPositionM = RadarSweepPosition;
+            if (_currentRadarSweepPositionM != radarSweepCurrentPositionM)
+            {
+                _currentRadarSweepPositionM = radarSweepCurrentPositionM;
+                _airplaneSquadronM.RadarSweepNewPosition(_currentRadarSweepPositionM);
+            }
+
+            if (Input.touchCount > 0)
+            {
+                Touch t = Input.GetTouch(0);
+                Vector2 pos = Input.GetTouch(0).position;
+                _currentClickM = new Vector2(Common_StaticData.MiscellaneousGameSizes.FromScreenXCoordToNormalizedXCoord(pos.x), -1 * (Common_StaticData.MiscellaneousGameSizes.SCREEN_Y_SIZE - Common_StaticData.MiscellaneousGameSizes.FromScreenYCoordToNormalizedYCoord(pos.y)));
+                switch (t.phase)
+                {
+                    case TouchPhase.Began:
+                        ClickInit();
+                        break;
+                    case TouchPhase.Moved:
+                        ClickUpdate();
+                        break;
+                    case TouchPhase.Ended:
+                        ClickEnd();
+                        break;
+                }
+            }
+            else if (Input.GetMouseButton(0))
+            {
+                Vector3 pos = Input.mousePosition;
+                _currentClickM = new Vector2(Common_StaticData.MiscellaneousGameSizes.FromScreenXCoordToNormalizedXCoord(pos.x), -1 * (Common_StaticData.MiscellaneousGameSizes.SCREEN_Y_SIZE - Common_StaticData.MiscellaneousGameSizes.FromScreenYCoordToNormalizedYCoord(pos.y)));
+                if (Input.GetMouseButtonDown(0))
+                {
+                    ClickInit();
+                }
+                else
+                {
+                    ClickUpdate();
+                }
+            }
+            else if (Input.GetMouseButtonUp(0))
+            {
+                ClickEnd();
+            }
+
+            _flakBatteryM.Update(_playTimeM);
+        }
+	}
+
+    private void ClickInit()
+    {
+        _currentClickInitiatedWithinRadarScopeM = CurrentClickIsWithinRadarScope;
+        if (_currentClickInitiatedWithinRadarScopeM)
+        {
+            _flakBatteryM.TakeAimAtLocalCoords(Common_StaticData.MiscellaneousGameSizes.GetLocalPositionAtScreenCoordFullScreenParent(CurrentNormalizedClick));
+        }
+    }
+
+    private void ClickUpdate()
+    {
+        if (_currentClickInitiatedWithinRadarScopeM)
+        {
+            _flakBatteryM.TakeAimAtLocalCoords(Common_StaticData.MiscellaneousGameSizes.GetLocalPositionAtScreenCoordFullScreenParent(CurrentNormalizedClick));
+        }
+        else
+        {
+            _currentClickM = Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+        }
+    }
+
+    private void ClickEnd()
+    {
+        if (_currentClickInitiatedWithinRadarScopeM)
+        {
+            Vector2 newAimRadarScopeCoords = CurrentClickRadarScopeGridCoord;
+            if (!CurrentClickIsWithinRadarScope)
+                newAimRadarScopeCoords = ClickRadarScopeGridCoord(CurrentNormalizedClick);
+
+            _flakBatteryM.TakeAimAtLocalCoords(Common_StaticData.MiscellaneousGameSizes.GetLocalPositionAtScreenCoordFullScreenParent(GetCenterOfGridCell(newAimRadarScopeCoords)), newAimRadarScopeCoords);
+
+            if ((_previousClickRadarScopeGridCoordM == newAimRadarScopeCoords) && (0.4f >= Mathf.Abs(_playTimeM - _previousClickEndTimeM)))
+            {
+                _flakBatteryM.Fire();
+            }
+
+            _previousClickRadarScopeGridCoordM = newAimRadarScopeCoords;
+            _previousClickEndTimeM = _playTimeM;
+
+            _currentClickInitiatedWithinRadarScopeM = false;
+        }
+        _currentClickM = Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+    }
+
+    private void Init()
+    {
+        InitRadarSweep(RadarSweepDirectionEnum.RIGHT);
+
+        _flakAmmoMagazineM = new SP_FlakAmmoMagazine();
+        _flakAmmoMagazineM.OnAmmoQtyUpdate += UpdateFlakBulletsButtonAtQtyChange;
+        _flakAmmoMagazineM.OnCurrentBulletTypeChanged += UpdateFlakBulletsButtonAtTypeChange;
+        _flakBatteryM = new SP_FlakBattery(new SP_FlakBattery.FlakBatteryInitParams(_flakAmmoMagazineM, flakBatteryImageM, crosshairPrefabM, availableCrosshairSpriteM, unavailableCrosshairSpriteM, defaultBulletPrefabM, fastBulletPrefabM, HEBulletPrefabM, flakVizualizationPanelM, explosionPrefabM, explosionAnimateStateNameM, hitExplosionSpriteM, missExplosionSpriteM, soundHandlerM));
+        _flakBatteryM.OnImpact += CheckImpact;
+        _flakBatteryM.OnStatusChanged += FlakBatteryStatusChange;
+
+        _airplaneSquadronM = new SP_AirplaneSquadron(new SP_AirplaneSquadron.AirplaneSquadronInitParams( planeVizualizationPanelM, defaultPlaneSilhouettePrefabM, defaultPlaneSilhouetteShadow1PrefabM, defaultPlaneSilhouetteShadow2PrefabM));
+        _airplaneSquadronM.OnInquireLocalPosition += InquireLocalCoords;
+        _airplaneSquadronM.OnTargetBombed += TargetBombed;
+        _airplaneSquadronM.RadarSweepChange(Common_StaticData.MiscellaneousGameSettings.SimultaneouslyDetectedPlanesNum[ScoreDependentSettingsIndex]);
+
+        Common_OnlinePlay.Instance.ScoreAchievement = 0;
+        Common_OnlinePlay.Instance.FlawlessKillsAchievement = 0;
+
+        UpdateGameScoreText();
+        UpdateGameLivesIcons();
+
+        InitFlakBulletsButtons();
+    }
+
+    private int ScoreDependentSettingsIndex
+    {
+        get
+        {
+            int index = Common_StaticData.MiscellaneousGameSettings.ScoreLevels.Length - 1;
+            while (_currentScoreM < Common_StaticData.MiscellaneousGameSettings.ScoreLevels[index])
+            {
+                --index;
+            }
+            return index;
+        }
+    }
+
+    private float RadarSweepInterval
+    {
+        get
+        {
+            return Common_StaticData.MiscellaneousGameSettings.RadarSweepIntervalS[ScoreDependentSettingsIndex];
+        }
+    }
+
+    private void InitRadarSweep(RadarSweepDirectionEnum direction)
+    {
+        _currentRadarSweepDirectionM = direction;
+        _currentRadarSweepIntervalM = RadarSweepInterval;
+        _currentRadarSweepTimeM = 0;
+        _currentRadarSweepLineM = (_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ?  rightRadarSearchLineM : leftRadarSearchLineM;
+        _currentRadarSweepositionStartM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? -144f : 1584f, -960f);
+        _currentRadarSweepositionStopM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? 1584f : -144f, -960f);
+    }
+
+    private int RadarSweepPosition
+    {
+        get
+        {
+            int pos = (int)_currentRadarSweepLineM.GetComponent<RectTransform>().anchoredPosition.x;
+            int result = pos / 96;
+            return ((0 <= pos) && (15 > result)) ? result : -1;
+        }
+    }
+
+    private Vector2 CurrentNormalizedClick
+    {
+        get
+        {
+            if (Common_StaticData.MiscellaneousGameSizes.NO_COORDS == _currentClickM) return Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+            return new Vector2((48f > _currentClickM.x) ? 48f : (Common_StaticData.MiscellaneousGameSizes.SCREEN_X_SIZE - 48 < _currentClickM.x) ? Common_StaticData.MiscellaneousGameSizes.SCREEN_X_SIZE - 48 : _currentClickM.x, (-2192f > _currentClickM.y) ? -2192f : (-368f < _currentClickM.y) ? -368f : _currentClickM.y);
+        }
+    }
+
+    private Vector2 CurrentClick
+    {
+        get
+        {
+            return _currentClickM;
+        }
+    }
+
+    private bool CurrentClickIsWithinRadarScope
+    {
+        get
+        {
+            return ClickIsWithinRadarScope(CurrentClick);
+        }
+    }
+
+    private bool ClickIsWithinRadarScope(Vector2 click)
+    {
+        return (0 <= click.x) && (Common_StaticData.MiscellaneousGameSizes.SCREEN_X_SIZE >= click.x)
+            && (-2240f <= click.y) && (-320f >= click.y);
+    }
+
+    private Vector2 CurrentClickRadarScopeGridCoord
+    {
+        get
+        {
+            return ClickRadarScopeGridCoord(CurrentClick);
+        }
+    }
+
+    private Vector2 ClickRadarScopeGridCoord(Vector2 click)
+    {
+        if (!ClickIsWithinRadarScope(click))
+            return Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
+
+        return new Vector2((int)(click.x / 96f), (int)(20f - (click.y + 2240f) / 96f));
+    }
+
+    private Vector2 GetCenterOfGridCell(Vector2 gridCoords)
+    {
+        return new Vector2((gridCoords.x * 96f) + 48f, (-1 * gridCoords.y * 96f) - 48f - 320f);
+    }
+
+    public bool Paused
+    {
+        get
+        {
+            return _pausedM;
+        }
+        set
+        {
+            if (_pausedM != value)
+            {
+                _pausedM = value;
+                if (_pausedM)
+                {
+                    float currentTime = Time.time;
+                    _playTimeM += currentTime - _lastUpdateTimeM;
+                    _lastUpdateTimeM = 0;
+                    SaveProgress();
+                }
+                else
+                {
+                    _lastUpdateTimeM = Time.time;
+                    InitFlakBulletsButtons();
+                }
+            }
+        }
+    }
+
+    public bool IsGameOver
+    {
+        get
+        {
+            return 0 >= _numLivesM;
+        }
+    }
+
+    private void CheckImpact(SP_FlakBattery.FlakImpactStatus [] impacts)
+    {
+        if (null != impacts)
+        {
+            int prevScore = _currentScoreM;
+            foreach (SP_FlakBattery.FlakImpactStatus impact in impacts)
+            {
+                int gameScoreToken = _airplaneSquadronM.CheckImpact(impact);
+                _currentScoreM += gameScoreToken;
+                _flakAmmoMagazineM.AddCredits(gameScoreToken);
+            }
+            if (prevScore != _currentScoreM)
+            {
+                UpdateGameScoreText();
+                Common_OnlinePlay.Instance.ScoreAchievement = _currentScoreM;
+                Common_OnlinePlay.Instance.FlawlessKillsAchievement += (_currentScoreM - prevScore);
+            }
+            else
+            {
+                Common_OnlinePlay.Instance.FlawlessKillsAchievement = 0;
+            }
+        }
+    }
+
+    private void InquireLocalCoords(SP_AirplaneSquadron.RadarScopeAndLocalPositionPair radarScopeGridCoords)
+    {
+        if ((radarScopeGridCoords.RadarScopeGridCoords.x < 0) || (radarScopeGridCoords.RadarScopeGridCoords.x >= 15) || (radarScopeGridCoords.RadarScopeGridCoords.y < 0) || (radarScopeGridCoords.RadarScopeGridCoords.y >= 20))
+        {
+            radarScopeGridCoords.CompatiblePair = false;
+        }
+        else
+        {
+            radarScopeGridCoords.LocalPosition = Common_StaticData.MiscellaneousGameSizes.GetLocalPositionAtScreenCoordFullScreenParent(GetCenterOfGridCell(radarScopeGridCoords.RadarScopeGridCoords));
+            radarScopeGridCoords.CompatiblePair = true;
+        }
+    }
+
+    private void TargetBombed()
+    {
+        --_numLivesM;
+        UpdateGameLivesIcons();
+        gameInfoPanelM.GetComponent<Animator>().Play(blinkGameInfoPanelAnimateStateNameM);
+        soundHandlerM.PlayAircraftBombingSound();
+    }
+
+    private void UpdateGameScoreText()
+    {
+        gameScoreTextM.text = string.Empty + _currentScoreM + "x";
+        gameCreditsTextM.text = string.Empty + _flakAmmoMagazineM.Credits + "x";
+    }
+
+    private void UpdateGameLivesIcons()
+    {
+        for (int job = 0; job < (5 - _numLivesM); ++job)
+        {
+            gameLivesIconsM[job].transform.localScale = Vector3.zero;
+        }
+    }
+
+    private void FlakBatteryStatusChange(uint status)
+    {
+        if ((uint)(SP_FlakBattery.StatusCodesEnum.REQUEST_STANDBY) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.REQUEST_STANDBY)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_STANDBY_TEXT, FLAK_STATUS_STANDBY_COLOR, false);
+        }
+        else if ((uint)(SP_FlakBattery.StatusCodesEnum.ROTATION_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.ROTATION_ONGOING)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_ROTATING_TEXT, FLAK_STATUS_ROTATING_COLOR, false);
+        }
+        else if ((uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_FIRE) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_FIRE)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_READY_TO_FIRE_TEXT, FLAK_STATUS_READY_TO_FIRE_COLOR, true);
+        }
+        else if ((uint)(SP_FlakBattery.StatusCodesEnum.FIRE_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.FIRE_ONGOING)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_FIRING_TEXT, FLAK_STATUS_FIRING_COLOR, false);
+        }
+        else if ((uint)(SP_FlakBattery.StatusCodesEnum.RELOAD_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.RELOAD_ONGOING)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_RELOADING_TEXT, FLAK_STATUS_RELOADING_COLOR, false);
+        }
+        else if ((uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_RELOAD) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_RELOAD)))
+        {
+            SetFireButtonTextAndColor(FLAK_STATUS_AIMED_TEXT, FLAK_STATUS_AIMED_COLOR, false);
+        }
+
+    }
+
+    private void SetFireButtonTextAndColor(string text, Color color, bool enable)
+    {
+        fireButtonM.GetComponent<Image>().color = color;
+        fireButtonM.GetComponentInChildren<Text>().text = text;
+        fireButtonM.enabled = enable;
+    }
+
+    public void TryFire()
+    {
+        if (_flakBatteryM.CanFire || _flakBatteryM.CanFireLaterOn)
+        {
+            _flakBatteryM.Fire();
+        }
+    }
+
+    public void SaveProgress()
+    {
+        if (Paused)
+        {
+            _flakAmmoMagazineM.SaveProgress();
+        }
+    }
+
+    public void SelectDefaultFlakBullets()
+    {
+        soundHandlerM.PlayClickSound();
+        _flakAmmoMagazineM.CurrentBulletsType = SP_FlakAmmoMagazine.BulletTypesEnum.DEFAULT;
+    }
+
+    public void SelectFastFlakBullets()
+    {
+        soundHandlerM.PlayClickSound();
+        _flakAmmoMagazineM.CurrentBulletsType = SP_FlakAmmoMagazine.BulletTypesEnum.FAST;
+    }
+
+    public void SelectHEFlakBullets()
+    {
+        soundHandlerM.PlayClickSound();
+        _flakAmmoMagazineM.CurrentBulletsType = SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES;
+    }
+
+    private void InitFlakBulletsButtons()
+    {
+        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.FAST, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.FAST), -1));
+        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES), -1));
+        UpdateFlakBulletsButtonAtTypeChange();
+    }
+
+    private void UpdateFlakBulletsButtonAtQtyChange(SP_FlakAmmoMagazine.AmmoQtyUpdate newQty)
+    {
+        if (SP_FlakAmmoMagazine.BulletTypesEnum.FAST == newQty.typeM)
+        {
+            if (0 >= newQty.qtyM)
+            {
+                fastFlakBulletsButtonM.enabled = false;
+                fastFlakBulletsButtonM.GetComponent<Image>().color = Color.gray;
+            }
+
+            fastFlakBulletsButtonM.GetComponentInChildren<Text>().text = string.Empty + newQty.qtyM + "x\nHigh Speed";
+        }
+        else if (SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES == newQty.typeM)
+        {
+            if (0 >= newQty.qtyM)
+            {
+                HEFlakBulletsButtonM.enabled = false;
+                HEFlakBulletsButtonM.GetComponent<Image>().color = Color.gray;
+            }
+
+            HEFlakBulletsButtonM.GetComponentInChildren<Text>().text = string.Empty + newQty.qtyM + "x\nHigh Explosives";
+        }
+
+    }
+
+    private void UpdateFlakBulletsButtonAtTypeChange()
+    {
+        if (SP_FlakAmmoMagazine.BulletTypesEnum.DEFAULT == _flakAmmoMagazineM.CurrentBulletsType)
+        {
+            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+        }
+        else
+        {
+            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+        }
+
+        if (SP_FlakAmmoMagazine.BulletTypesEnum.FAST == _flakAmmoMagazineM.CurrentBulletsType)
+        {
+            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+        }
+        else if (fastFlakBulletsButtonM.enabled)
+        {
+            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+        }
+
+        if (SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES == _flakAmmoMagazineM.CurrentBulletsType)
+        {
+            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+        }
+        else if (HEFlakBulletsButtonM.enabled)
+        {
+            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+        }
+    }
+
+    public Common_HighScores.Common_ScoreEntry CurrentScore
+    {
+        get
+        {
+            return new Common_HighScores.Common_ScoreEntry(Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs("HighScorePreviousPlayerName", "Player"), _currentScoreM, _playTimeM);
+        }
+    }
+}

@@ -1,0 +1,450 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class SP_TransitionHandler : MonoBehaviour {
+	public Canvas			endPlayCanvasM, localHighScoresCanvasM;
+	public Text 			endPlayTextM;
+	public Button 			endPlayYesButtonM, endPlayNoButtonM;
+	public Common_SoundsHandler soundHandlerM;
+	public SP_GameManager	gameManagerM;
+	public Font 			scoreFontM;
+
+	public Button			soundsButtonM;
+	public Slider 			soundsVolumeSliderM;
+	public Button[] 		bulletTypesButtonsM;
+	public Button 			fireButtonM, exitButtonM;
+
+	public Sprite			loginSpriteM, logoutSpriteM;
+	public Text				loginTextM;
+	public Image			loginIconImageM;
+	
+	private bool _isGameOverM;
+	private	Common_HighScores		_highScoresM = null;
+
+	private bool			_localHighScoresShownM = false;
+	
+	private const string GAME_OVER_TEXT = "Game Over!\nYour score was {0}.\nGo back to the Main Menu?";
+	private const string GAME_OVER_YES_BUTTON_TEXT = "Ok";
+	private const string GAME_OVER_NO_BUTTON_TEXT = "Retry";
+	
+	private const string EXIT_TO_MAIN_MENU_TEXT = "Exit to main menu?\nYour score is {0}.";
+	
+	private bool			_canScrollHighScoresM = false;
+	private Vector2			_highScoreScrollPositionM = Vector2.zero;
+	private int 			_highScoreIndexM = 0;
+	private string			_highScorePlayerNameM = "Player";
+	private TouchScreenKeyboard _keyboardM;
+
+	private const int SCORE_TOP_LEFT_PANEL_X_COORD = 50;
+	private const int SCORE_TOP_LEFT_PANEL_Y_COORD = 580;
+	private const int SCORE_PANEL_WIDTH = 1340;
+	private const int SCORE_PANEL_HEIGHT = 1340;
+	private const int SCORE_LINE_HEIGHT = 134;
+	private const int SCORE_INDEX_WIDTH = 134;
+	private const int SCORE_PLAYER_NAME_WIDTH = 800;
+	private const int SCORE_VALUE_WIDTH = 134;	
+	private const int SCORE_NAX_PLAYER_NAME_LENGTH = 12;
+	private const string SCORE_FOCUS_CONTROL_NAME = "SetPlayerName";
+
+	private string _sceneNameToLoadAfterAd = "MainMenu";
+
+	///////////////////////////////////////////////////////////////////////////
+	private void Awake() {
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	void Start() {
+		foreach (Button temp_Button in bulletTypesButtonsM) {
+		}
+		
+		endPlayCanvasM.enabled = false;
+		localHighScoresCanvasM.enabled = false;
+		
+		_highScoresM = new Common_HighScores();
+		
+		AdsInit();		
+		OnlinePlayStatusCheck();
+
+		gameManagerM.OnGameOver += OnGameOver;
+
+		Common_Analytics.Instance.AnalyticsEnterScreen("SinglePlayer");
+		Common_Analytics.Instance.AnalyticsGameplayStarted();
+	}	
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private void Update() {
+		#if !UNITY_EDITOR
+		if (Input.GetKeyDown (KeyCode.Escape)) {
+			if (localHighScoresCanvasM.enabled) {
+				ExitLocalHighScore();
+			}
+			else if (! endPlayCanvasM.enabled) {
+				AskQuit();
+			}			
+			else if (_isGameOverM || Application.platform == RuntimePlatform.Android) {
+				ExitToMainMenu();
+			}
+			else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) {
+				CancelAction();
+			}
+		}
+		#endif
+
+		if ((Input.touchCount > 0) && _localHighScoresShownM) {
+			Touch temp_Touch = Input.touches[0];
+			
+			if ((temp_Touch.phase == TouchPhase.Moved) && _canScrollHighScoresM) {
+				float frameRateAdjustment = Time.deltaTime / temp_Touch.deltaTime;
+				
+				if ((frameRateAdjustment == 0.0f) || float.IsNaN(frameRateAdjustment) || float.IsInfinity(frameRateAdjustment)) {
+					frameRateAdjustment = 1.0f;
+				}
+				
+				_highScoreScrollPositionM.y += (temp_Touch.deltaPosition * frameRateAdjustment).y;
+			}
+			else if (temp_Touch.phase == TouchPhase.Began) {
+				Rect topLeftPanelRect = new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+				                                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD),
+				                                 Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PANEL_WIDTH),
+				                                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_PANEL_HEIGHT));
+				
+				if (topLeftPanelRect.Contains(new Vector2(temp_Touch.position.x, Screen.height - temp_Touch.position.y))) {
+					_canScrollHighScoresM = true;
+				}
+			}
+			else if ((temp_Touch.phase == TouchPhase.Canceled) || (temp_Touch.phase == TouchPhase.Ended)) {
+				_canScrollHighScoresM = false;
+			}
+		}
+	}	
+	
+	///////////////////////////////////////////////////////////////////////////	
+	public void PrepInterstitial() {
+		StartCoroutine(PrepInterstitialInternal());
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private IEnumerator PrepInterstitialInternal() {
+		// wait before asking 
+		yield return new WaitForSeconds(5.0f);	
+		Common_AdManager.Instance.PrepInterstitial();
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private void AdsCleanup() {
+		StopCoroutine(PrepInterstitialInternal());
+		Common_AdManager.Instance.CleanInterstitial();
+		Common_AdManager.Instance.CleanBanner();
+		Common_AdManager.Instance.OnInterstitialAdClosed -= HandleOnInterstitialAdClosed;
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	private void AdsInit() {
+		Common_AdManager.Instance.OnInterstitialAdClosed += HandleOnInterstitialAdClosed;
+		
+		PrepInterstitial();		
+		Common_AdManager.Instance.PrepBanner(Common_AdManager.BannerAdsContextEnum.SINGLE_PLAYER);
+	}
+
+	///////////////////////////////////////////////////////////////////////////	
+	public void AskQuit() {
+		soundHandlerM.PlayClickSound();
+		endPlayTextM.text = string.Format(EXIT_TO_MAIN_MENU_TEXT, gameManagerM.CurrentScore.scoreM);
+		endPlayCanvasM.enabled = true;
+		gameManagerM.Paused = true;
+		
+		SetSPButtonsEnabled(false);
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	public void CancelAction() {
+		soundHandlerM.PlayClickSound();
+		if (! _isGameOverM) {
+			endPlayCanvasM.enabled = false;
+			SetSPButtonsEnabled(true);
+			gameManagerM.Paused = false;
+		}
+		else {
+			if (Common_OnlinePlay.Instance.IsLoggedIn) {
+				ReportOnlineHighScore();
+			}
+			
+			if (Common_AdManager.Instance.CanShowInterstitial) {
+				_sceneNameToLoadAfterAd = "SinglePlayer";
+				Common_AdManager.Instance.ShowInterstitial();
+			}
+			else {
+				StartCoroutine(ReloadSceneInternal());
+			}
+		}
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	private IEnumerator ReloadSceneInternal() {
+		yield return new WaitForSeconds(0.5f);
+		
+		PrepLeaveScene();		
+		SceneManager.LoadScene("SinglePlayer");
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private void LoadMainMenuOrShowAd() {
+		if (Common_AdManager.Instance.CanShowInterstitial) {
+			_sceneNameToLoadAfterAd = "MainMenu";
+			Common_AdManager.Instance.ShowInterstitial();
+		}
+		else {
+			LoadMainMenuScene();
+		}
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	public void ExitToMainMenu() {
+		soundHandlerM.PlayClickSound();
+		if ((! Common_OnlinePlay.Instance.IsLoggedIn && (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1)) || _isGameOverM) {
+			LoadMainMenuOrShowAd();
+		}
+		else {
+			HandleHighScore();
+		}
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	public void ExitLocalHighScore() {
+		// Not allowed if on-line game.
+		if (! Common_OnlinePlay.Instance.IsLoggedIn) {
+			soundHandlerM.PlayClickSound();
+			_localHighScoresShownM = false;
+			endPlayCanvasM.enabled = false;
+			localHighScoresCanvasM.enabled = false;
+			
+			Common_HighScores.Common_ScoreEntry tempCommon_ScoreEntry = new Common_HighScores.Common_ScoreEntry(_highScorePlayerNameM, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM);
+			
+			_highScoresM.AddLocalHighScore(tempCommon_ScoreEntry);
+	
+			if (_isGameOverM) {
+				ShowGameOverNotification();
+			}
+			else {			
+				LoadMainMenuOrShowAd();
+			}
+		}
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	public void OnGameOver() {
+		soundHandlerM.PlayClickSound();
+		_isGameOverM = true;
+		gameManagerM.Paused = true;
+		
+		if (Common_OnlinePlay.Instance.IsLoggedIn || (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1)) {
+			ShowGameOverNotification();
+		}
+		else {
+			HandleHighScore();
+		}
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	private void ShowGameOverNotification() {
+		endPlayTextM.text = string.Format(GAME_OVER_TEXT, gameManagerM.CurrentScore.scoreM);
+		endPlayNoButtonM.GetComponentInChildren<Text>().text = GAME_OVER_NO_BUTTON_TEXT;
+		endPlayYesButtonM.GetComponentInChildren<Text>().text = GAME_OVER_YES_BUTTON_TEXT;
+		endPlayCanvasM.enabled = true;
+		localHighScoresCanvasM.enabled = false;
+		
+		SetSPButtonsEnabled(false);
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	private void ReportOnlineHighScore() {
+		if ((0 < gameManagerM.CurrentScore.scoreM) && Common_OnlinePlay.Instance.IsLoggedIn) {
+			string additionalEntryInformation = "Play time: " + gameManagerM.CurrentScore.playTimeM;
+			
+			Common_OnlinePlay.Instance.ReportOnlineHighScore(gameManagerM.CurrentScore.scoreM, additionalEntryInformation);
+			
+			if (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) != -1) {
+				Common_HighScores.Common_ScoreEntry tempCommon_ScoreEntry = new Common_HighScores.Common_ScoreEntry(Common_OnlinePlay.Instance.UserName, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM);
+	
+				_highScoresM.AddLocalHighScore(tempCommon_ScoreEntry);
+			}
+		}
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	private void HandleHighScore() {
+		if (Common_OnlinePlay.Instance.IsLoggedIn) {
+			ReportOnlineHighScore();
+			LoadMainMenuOrShowAd();
+		}
+		else {
+			_highScorePlayerNameM = (string)Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs("HighScorePreviousPlayerName", "Player");
+			_highScoreIndexM = _highScoresM.IsLocalHighScore(gameManagerM.CurrentScore);
+			_highScoreScrollPositionM = new Vector2(0.0f, Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(_highScoreIndexM * SCORE_LINE_HEIGHT));
+			_localHighScoresShownM = true;
+			
+			endPlayCanvasM.enabled = false;
+			localHighScoresCanvasM.enabled = true;
+			
+			SetSPButtonsEnabled(false);
+		}
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	private void SetSPButtonsEnabled(bool newVal) {
+		soundsButtonM.enabled = newVal;
+		soundsVolumeSliderM.enabled = newVal;
+		
+		foreach (Button temp_Button in bulletTypesButtonsM) {
+			temp_Button.enabled = newVal;
+		}
+		
+		fireButtonM.enabled = newVal;
+		exitButtonM.enabled = newVal;
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	public void OnlinePlayStatusCheck() {
+		if (Common_OnlinePlay.Instance.IsLoggedIn) {
+			loginIconImageM.GetComponent<Image>().sprite = loginSpriteM;
+			loginTextM.text = string.Format("Signed in as {0}.{1}", Common_OnlinePlay.Instance.UserName, string.Empty);
+		}
+		else {
+			loginIconImageM.GetComponent<Image>().sprite = logoutSpriteM;
+			loginTextM.text = string.Format("Not signed in.{0}", string.Empty);
+		}
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	void OnGUI() {
+		if (_localHighScoresShownM) {
+			GUIStyle highScoreFontStyle = new GUIStyle(GUIStyle.none);
+			
+			highScoreFontStyle.font = scoreFontM;
+			highScoreFontStyle.fontSize = Common_StaticData.HighScoreReferences.HighScoreFontSize;
+			highScoreFontStyle.alignment = TextAnchor.MiddleLeft;
+
+				_highScoreScrollPositionM = GUI.BeginScrollView(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+				                                                    Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD),
+				                                                    Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PANEL_WIDTH),
+				                                                    Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_PANEL_HEIGHT)),
+				                                            _highScoreScrollPositionM,			                                           
+				                                            new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+				         Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD),
+				                                                    Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PANEL_WIDTH),
+				                                                    Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(_highScoresM.LocalLength * SCORE_LINE_HEIGHT)),
+				                                            GUIStyle.none,
+				                                            GUIStyle.none);
+				
+			for (int temp_Int = 0 ; temp_Int < _highScoreIndexM ; temp_Int++) {
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_INDEX_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          string.Empty + (temp_Int + 1), highScoreFontStyle);
+				
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          _highScoresM.GetLocalScore(temp_Int).playerNameM, highScoreFontStyle);
+				
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH + SCORE_PLAYER_NAME_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_VALUE_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          string.Empty + _highScoresM.GetLocalScore(temp_Int).scoreM, highScoreFontStyle);
+			}
+		
+			GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+			                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (_highScoreIndexM * SCORE_LINE_HEIGHT)),
+			                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_INDEX_WIDTH),
+			                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+			          string.Empty + (_highScoreIndexM + 1), highScoreFontStyle);
+			
+			GUI.SetNextControlName(SCORE_FOCUS_CONTROL_NAME);
+			_highScorePlayerNameM = GUI.TextField(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
+			                                                    	 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (_highScoreIndexM * SCORE_LINE_HEIGHT)),
+			                                                    	 Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
+			                                                    	 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+			                                      _highScorePlayerNameM,
+			                                      SCORE_NAX_PLAYER_NAME_LENGTH,
+			                                      highScoreFontStyle);
+			
+			GUI.Box(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
+			                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (_highScoreIndexM * SCORE_LINE_HEIGHT)),
+			                 Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
+			                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+			        string.Empty);
+			
+			GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH + SCORE_PLAYER_NAME_WIDTH),
+			                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (_highScoreIndexM * SCORE_LINE_HEIGHT)),
+			                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_VALUE_WIDTH),
+			                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+			          string.Empty + gameManagerM.CurrentScore.scoreM, highScoreFontStyle);
+			
+			for (int temp_Int = _highScoreIndexM ; temp_Int < (_highScoresM.LocalLength - 1) ; temp_Int++) {
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_INDEX_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          string.Empty + (temp_Int + 2), highScoreFontStyle);
+				
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          _highScoresM.GetLocalScore(temp_Int).playerNameM, highScoreFontStyle);
+				
+				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH + SCORE_PLAYER_NAME_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_VALUE_WIDTH),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
+				          string.Empty + _highScoresM.GetLocalScore(temp_Int).scoreM, highScoreFontStyle);
+			}
+			
+			GUI.EndScrollView();
+			
+			GUI.FocusControl(SCORE_FOCUS_CONTROL_NAME);
+				
+	        if (TouchScreenKeyboard.isSupported) {
+	            if (_keyboardM == null) { // Only open one
+	                _keyboardM = TouchScreenKeyboard.Open(_highScorePlayerNameM);
+	            }
+	            else if (TouchScreenKeyboard.visible) {
+	                _highScorePlayerNameM = _keyboardM.text;
+	            }
+	        }
+		}
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private void LoadMainMenuScene() {
+		StartCoroutine(LoadMainMenuSceneInternal());
+	}
+
+	///////////////////////////////////////////////////////////////////////////
+	private IEnumerator LoadMainMenuSceneInternal() {
+		yield return new WaitForSeconds(0.5f);
+		
+		PrepLeaveScene();
+		SceneManager.LoadScene("MainMenu");
+	}
+	
+	///////////////////////////////////////////////////////////////////////////
+	private void HandleOnInterstitialAdClosed(object sender, System.EventArgs args) {
+		PrepLeaveScene();
+		SceneManager.LoadScene(_sceneNameToLoadAfterAd);
+	}
+	
+	///////////////////////////////////////////////////////////////////////////	
+	private void PrepLeaveScene() {
+		AdsCleanup();
+		
+		Common_HighScores.Common_ScoreEntry temp_ScoreEntry = gameManagerM.CurrentScore;
+		
+		Common_Analytics.Instance.AnalyticsGameplayEnded(temp_ScoreEntry.scoreM, temp_ScoreEntry.playTimeM);
+	}	
+}
