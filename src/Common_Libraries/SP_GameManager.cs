@@ -425,27 +425,27 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void FlakBatteryStatusChange(uint status)
     {
-        if ((uint)(SP_FlakBattery.StatusCodesEnum.REQUEST_STANDBY) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.REQUEST_STANDBY)))
+        if ((uint)(SP_FlakBattery.Status.STANDBY) == (status & (uint)(SP_FlakBattery.Status.STANDBY)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_STANDBY_TEXT, FLAK_STATUS_STANDBY_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.StatusCodesEnum.ROTATION_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.ROTATION_ONGOING)))
+        else if ((uint)(SP_FlakBattery.Status.ROTATING) == (status & (uint)(SP_FlakBattery.Status.ROTATING)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_ROTATING_TEXT, FLAK_STATUS_ROTATING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_FIRE) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_FIRE)))
+        else if ((uint)(SP_FlakBattery.Status.READY_TO_FIRE) == (status & (uint)(SP_FlakBattery.Status.READY_TO_FIRE)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_READY_TO_FIRE_TEXT, FLAK_STATUS_READY_TO_FIRE_COLOR, true);
         }
-        else if ((uint)(SP_FlakBattery.StatusCodesEnum.FIRE_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.FIRE_ONGOING)))
+        else if ((uint)(SP_FlakBattery.Status.FIRING) == (status & (uint)(SP_FlakBattery.Status.FIRING)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_FIRING_TEXT, FLAK_STATUS_FIRING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.StatusCodesEnum.RELOAD_ONGOING) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.RELOAD_ONGOING)))
+        else if ((uint)(SP_FlakBattery.Status.RELOADING) == (status & (uint)(SP_FlakBattery.Status.RELOADING)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_RELOADING_TEXT, FLAK_STATUS_RELOADING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_RELOAD) == (status & (uint)(SP_FlakBattery.StatusCodesEnum.READY_FOR_RELOAD)))
+        else if ((uint)(SP_FlakBattery.Status.AIMED) == (status & (uint)(SP_FlakBattery.Status.AIMED)))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_AIMED_TEXT, FLAK_STATUS_AIMED_COLOR, false);
         }

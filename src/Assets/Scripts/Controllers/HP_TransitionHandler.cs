@@ -21,7 +21,7 @@ public class HP_TransitionHandler : MonoBehaviour
 
     void Start()
     {
-        Common_Analytics.Instance.AnalyticsEnterScreen("Credits");
+        Common_Analytics.Instance.AnalyticsEnterScreen("HowToPlay");
         Common_AdManager.Instance.PrepBanner(Common_AdManager.BannerAdsContextEnum.HOW_TO_PLAY);
     }
 

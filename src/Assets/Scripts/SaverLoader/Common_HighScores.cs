@@ -1,9 +1,7 @@
-using GameEngine.Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using GameEngine;
 
 public sealed class Common_HighScores
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UIExtension;
 using static Common_StaticData.MiscellaneousGameSizes;
 
 public sealed class SP_DefaultAirplane
