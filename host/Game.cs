@@ -52,16 +52,15 @@ public sealed class Game
         switch ((words.Length > 0 ? words[0] : string.Empty, numbers.Length))
         {
             case ("press", 1):
-                Press(argument);
-                return true;
+                return Press(argument);
             case ("tap", 2):
                 Touch(new Vector2(numbers[0], numbers[1]), new Vector2(numbers[0], numbers[1]));
                 return true;
             case ("drag", 4):
                 Touch(new Vector2(numbers[0], numbers[1]), new Vector2(numbers[2], numbers[3]));
                 return true;
-            case ("key", 1):
-                Input.KeysDown.Add(Enum.Parse<KeyCode>(argument, true));
+            case ("key", 1) when Enum.TryParse(argument, true, out KeyCode key):
+                Input.KeysDown.Add(key);
                 Frame();
                 return true;
             case ("type", _):
@@ -78,6 +77,7 @@ public sealed class Game
                 return true;
             case ("show", 0):
                 Console.Write(Show());
+                Script<Common_SoundsHandler>().soundsSourceM.Played.Clear();
                 return true;
             case ("quit", 0):
                 Ended = true;
@@ -86,12 +86,19 @@ public sealed class Game
         return false;
     }
 
-    public void Press(string handler)
+    // Calls Script.Method of the current scene, then runs a frame; false when there is no such handler.
+    public bool Press(string handler)
     {
         string[] names = handler.Split('.');
-        MonoBehaviour script = Scene.Scripts.First(candidate => candidate.GetType().Name == names[0]);
-        Call(script, script.GetType().GetMethod(names[1], BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes));
+        MonoBehaviour script = Scene.Scripts.FirstOrDefault(candidate => candidate.GetType().Name == names[0]);
+        MethodInfo method = names.Length == 2 ? script?.GetType().GetMethod(names[1], BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes) : null;
+        if (method == null)
+        {
+            return false;
+        }
+        Call(script, method);
         Frame();
+        return true;
     }
 
     public void Wait(float seconds)
@@ -171,7 +178,8 @@ public sealed class Game
         }
     }
 
-    // What the screen shows: the enabled canvases with what is on them, what OnGUI drew, the sounds.
+    // What the screen shows: the enabled canvases with what is on them, what OnGUI drew, the sounds
+    // played (the show command then forgets them).
     public string Show()
     {
         StringBuilder screen = new StringBuilder("== " + Scene.Name + " ==\n");
@@ -190,9 +198,7 @@ public sealed class Game
         {
             screen.AppendLine("  lives: " + manager.gameLivesIconsM.Count(icon => icon.transform.localScale != Vector3.zero));
         }
-        AudioSource sounds = Script<Common_SoundsHandler>().soundsSourceM;
-        screen.AppendLine("  sounds: " + string.Join(", ", sounds.Played));
-        sounds.Played.Clear();
+        screen.AppendLine("  sounds: " + string.Join(", ", Script<Common_SoundsHandler>().soundsSourceM.Played));
         return screen.ToString();
     }
 

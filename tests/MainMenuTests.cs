@@ -198,11 +198,13 @@ public class MainMenuTests : HostTest
     [Fact]
     public void J12_TheSoundButtonAndSliderAreKeptAndButtonsClickOnlyWithSound()
     {
+        System.Collections.Generic.List<string> played = Game.Script<Common_SoundsHandler>().soundsSourceM.Played;
         Play("press MM_TransitionHandler.AskQuit");
-        Assert.EndsWith("sounds: click", Game.Show().TrimEnd());
+        Assert.Equal(new[] { "click" }, played);
         Play("press Common_SoundsButtonsHandler.ToggleSounds", "press MM_TransitionHandler.CancelAction", "slide 0.25");
         Assert.Equal("soundsButton sprite=soundsOff", Line("soundsButton"));
-        Assert.EndsWith("sounds:", Game.Show().TrimEnd());
+        Assert.Equal("soundsVolumeSlider value=0.25", Line("soundsVolumeSlider"));
+        Assert.Equal(new[] { "click" }, played);
         Assert.Equal((0, 0.25f), (PlayerPrefs.GetInt("Sounds"), PlayerPrefs.GetFloat("SoundsVolume")));
     }
 

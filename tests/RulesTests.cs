@@ -168,4 +168,27 @@ public class AirplaneTests
         Assert.Equal(3, VisibleAirplanes(SquadronAfterOneSweep(3)));
         Assert.Equal(10, VisibleAirplanes(SquadronAfterOneSweep(20)));
     }
+
+    [Fact]
+    public void AirplanesNeverMoveIntoATakenCell()
+    {
+        GameObject parent = new GameObject("planes");
+        SP_AirplaneSquadron squadron = new SP_AirplaneSquadron(Init(parent));
+        squadron.OnInquireLocalPosition += pair =>
+        {
+            pair.LocalPosition = pair.RadarScopeGridCoords;
+            pair.CompatiblePair = pair.RadarScopeGridCoords.x >= 0 && pair.RadarScopeGridCoords.x < 15;
+        };
+        for (int sweep = 0; sweep < 19; sweep++)
+        {
+            squadron.RadarSweepChange(20);
+            for (int position = 0; position < 15; position++)
+            {
+                squadron.RadarSweepNewPosition(position);
+            }
+            Vector3[] cells = parent.transform.Children.Where(child => child.gameObject.name.Contains("currentSilhouette") && child.localPosition != (Vector3)NoCoords)
+                .Select(child => child.localPosition).ToArray();
+            Assert.Equal(cells.Length, cells.Distinct().Count());
+        }
+    }
 }

@@ -105,6 +105,7 @@ public sealed class SP_GameManager : MonoBehaviour
                 if (OnGameOver != null)
                     OnGameOver();
                 Paused = true;
+                return;
             }
 
             float currentTime = Time.time;
@@ -214,6 +215,7 @@ public sealed class SP_GameManager : MonoBehaviour
     private void Init()
     {
         InitRadarSweep(RadarSweepDirectionEnum.RIGHT);
+        _lastUpdateTimeM = Time.time;
 
         _flakAmmoMagazineM = new SP_FlakAmmoMagazine();
         _flakAmmoMagazineM.OnAmmoQtyUpdate += UpdateFlakBulletsButtonAtQtyChange;
