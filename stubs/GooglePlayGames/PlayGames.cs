@@ -10,9 +10,7 @@ namespace GooglePlayGames.BasicApi
 {
     public enum UIStatus
     {
-        Valid = 1,
-        InternalError = -2,
-        NotAuthorized = -3
+        Valid
     }
 
     public sealed class PlayGamesClientConfiguration

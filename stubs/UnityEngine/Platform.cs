@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
         Ended,
         Canceled
     }
@@ -34,7 +33,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Return,
         Escape,
         KeypadEnter
@@ -65,8 +63,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         Android,
-        IPhonePlayer,
-        LinuxPlayer,
         WindowsPlayer,
         WindowsEditor
     }
@@ -74,7 +70,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
