@@ -34,7 +34,7 @@ public sealed class Scene
             case Common_StaticData.Levels.CREDITS:
                 scene.Script<CR_TransitionHandler>().soundHandlerM = sounds;
                 scene.Adjuster(scene.Canvas("CreditsCanvas", "Credits", ("backButton", "Back"), ("unityButton", "Unity"), ("gimpButton", "GIMP"), ("fontButton", "Fonts"),
-                    ("iconsButton", "Icons"), ("clipartButton", "Clipart"), ("soundsButton", "Sounds"), ("backgroundButton", "Background"), ("emailButton", "Contact us")));
+                    ("iconsButton", "Icons"), ("clipartButton", "Clipart"), ("soundsSiteButton", "Sounds"), ("backgroundButton", "Background"), ("emailButton", "Contact us")));
                 break;
             default:
                 throw new KeyNotFoundException("No scene " + name);
