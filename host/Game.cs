@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -129,14 +128,13 @@ public sealed class Game
     {
         Time.deltaTime = 1.0f / FRAMES_PER_SECOND;
         Time.time += Time.deltaTime;
-        Scene scene = Scene;
-        CallEach(scene, "Update");
-        foreach (MonoBehaviour script in scene.Scripts.Where(_ => Scene == scene))
+        CallEach("Update");
+        foreach (MonoBehaviour script in Scene.Scripts)
         {
             script.RunDueCoroutines();
         }
         GUI.Drawn.Clear();
-        CallEach(scene, "OnGUI");
+        CallEach("OnGUI");
         Input.touches = new Touch[0];
         Input.KeysDown.Clear();
         if (SceneManager.SceneToLoad != null)
@@ -150,18 +148,15 @@ public sealed class Game
         SceneManager.SceneToLoad = null;
         Scene = global::Scene.Build(name);
         Debug.Log("scene: " + name);
-        CallEach(Scene, "Awake");
-        CallEach(Scene, "Start");
+        CallEach("Awake");
+        CallEach("Start");
     }
 
-    private void CallEach(Scene scene, string methodName)
+    // Calls that method of each script of the scene, until the application quits.
+    private void CallEach(string methodName)
     {
-        foreach (MonoBehaviour script in scene.Scripts)
+        foreach (MonoBehaviour script in Scene.Scripts.TakeWhile(_ => !Ended))
         {
-            if (Scene != scene || Ended)
-            {
-                return;
-            }
             Call(script, script.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, Type.EmptyTypes));
         }
     }
