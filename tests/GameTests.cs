@@ -268,7 +268,7 @@ public class GameTests : HostTest
     }
 
     [Fact]
-    public void J20_RetryReportsAndReloadsAndOkShowsTheAdThenTheMainMenu()
+    public void J20_RetryAndOkReportTheScoreThenRetryReloadsAndOkShowsTheAdThenTheMainMenu()
     {
         Common_OnlinePlay.Instance.LogIn();
         NewGame();
@@ -279,8 +279,10 @@ public class GameTests : HostTest
         Assert.Matches("ads: interstitial YOUR_SINGLE_PLAYER_INTERSTITIAL_AD_UNIT_ID shown and closed\n(.*\n)*scene: SinglePlayer\n", log);
         Assert.Equal("scoreText: 0x", Line("scoreText"));
 
+        ShootAirplane();
         WaitForGameOver();
         log = LogFrom(() => Play("press SP_TransitionHandler.ExitToMainMenu"));
+        Assert.Contains("play games: score 1 reported to YOUR_LEADERBOARD_ID", log);
         Assert.Matches("ads: interstitial YOUR_SINGLE_PLAYER_INTERSTITIAL_AD_UNIT_ID shown and closed\n(.*\n)*scene: MainMenu\n", log);
     }
 

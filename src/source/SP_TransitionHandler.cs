@@ -203,7 +203,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	///////////////////////////////////////////////////////////////////////////
 	public void ExitToMainMenu() {
 		soundHandlerM.PlayClickSound();
-		if ((! Common_OnlinePlay.Instance.IsLoggedIn && (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1)) || _isGameOverM) {
+		if (! Common_OnlinePlay.Instance.IsLoggedIn && ((_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1) || _isGameOverM)) {
 			LoadMainMenuOrShowAd();
 		}
 		else {
