@@ -9,7 +9,7 @@ public sealed class Common_ResolutionAdjuster : MonoBehaviour {
    public Canvas[] canvasesToAdjustM = null;
 
    void Start() {
-      OnUnsupportedResolution += FireFirebaseInvalidScreenAcpectRationEvent;
+      OnUnsupportedResolution += FireFirebaseInvalidScreenAspectRatioEvent;
 
       if (null != canvasesToAdjustM) {
          if (!Common_StaticData.MiscellaneousGameSizes.IS_ACCEPTED_SCREEN_RATIO) {
@@ -34,7 +34,7 @@ public sealed class Common_ResolutionAdjuster : MonoBehaviour {
 
    }
 
-   private void FireFirebaseInvalidScreenAcpectRationEvent() {
+   private void FireFirebaseInvalidScreenAspectRatioEvent() {
       Common_Analytics.Instance.AnalyticsInvalidScreenAspectRatio();
    }
 }

@@ -18,7 +18,7 @@ public sealed class Common_StaticData {
       public const string LOGGED_OUT_MESSAGE_FORMAT = "Not signed in.{0}";
 
       public const int FLAK_AMMO_CLIP_QTY = 10;
-      public const int FAST_FLAK_BULLLET_CLIP_COST = 50;
+      public const int FAST_FLAK_BULLET_CLIP_COST = 50;
       public const int HE_FLAK_BULLET_CLIP_COST = 200; 
 
    }

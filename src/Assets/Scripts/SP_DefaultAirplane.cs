@@ -140,55 +140,55 @@ public sealed class SP_DefaultAirplane
             }
             else if ((int)_currentPositionM.RadarScopeGridCoords.y != 19)
             {
-                bool leftMovingPossibilityTestedM =
+                bool leftMovingPossibilityTested =
                     false,
-                    topLeftMovingPossibilityTestedM =
+                    downLeftMovingPossibilityTested =
                     false,
-                    topMovingPossibilityTestedM =
+                    downMovingPossibilityTested =
                     false,
-                    topRightMovingPossibilityTestedM =
+                    downRightMovingPossibilityTested =
                     false,
-                    rightMovingPossibilityTestedM =
+                    rightMovingPossibilityTested =
                     false;
 
                 do
                 {
-                    // Default Plane Movements Randomized at Moves Avantages.
+                    // The airplane tries its moves in a random order until one is free.
 
-                    // Orders Movements Sequence : Left, Top Left, Top, Top Right, Right.
+                    // The moves: left, down left, down, down right, right.
 
                     switch (Random.Range(0, 5))
                     {
                         case 0:
-                            if (leftMovingPossibilityTestedM) continue;
+                            if (leftMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.left);
-                            leftMovingPossibilityTestedM = true;
+                            leftMovingPossibilityTested = true;
                             break;
                         case 1:
-                            if (topLeftMovingPossibilityTestedM) continue;
+                            if (downLeftMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + new Vector2(-1.0f, 1.0f));
-                            topLeftMovingPossibilityTestedM = true;
+                            downLeftMovingPossibilityTested = true;
                             break;
                         case 2:
-                            if (topMovingPossibilityTestedM) continue;
+                            if (downMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.up);
-                            topMovingPossibilityTestedM = true;
+                            downMovingPossibilityTested = true;
                             break;
                         case 3:
-                            if (topRightMovingPossibilityTestedM) continue;
+                            if (downRightMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.one);
-                            topRightMovingPossibilityTestedM = true;
+                            downRightMovingPossibilityTested = true;
                             break;
                         case 4:
-                            if (rightMovingPossibilityTestedM) continue;
+                            if (rightMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.right);
-                            rightMovingPossibilityTestedM = true;
+                            rightMovingPossibilityTested = true;
                             break;
                     }
 
                     OnInquireLocalPosition(npair);
 
-                    if (npair.CompatiblePair == false && leftMovingPossibilityTestedM && topLeftMovingPossibilityTestedM && topMovingPossibilityTestedM && topRightMovingPossibilityTestedM && rightMovingPossibilityTestedM == true)
+                    if (npair.CompatiblePair == false && leftMovingPossibilityTested && downLeftMovingPossibilityTested && downMovingPossibilityTested && downRightMovingPossibilityTested && rightMovingPossibilityTested == true)
                     {
                         npair = _currentPositionM;
                         break;
@@ -234,12 +234,12 @@ public sealed class SP_DefaultAirplane
                 (int)_nextPositionM.RadarScopeGridCoords.x != (int)_currentPositionM.RadarScopeGridCoords.x)
             {
                 _nextSilhouetteVisibleM = true;
-                PlaceSihlouette(_nextSilhouetteM, _nextPositionM.LocalPosition);
+                PlaceSilhouette(_nextSilhouetteM, _nextPositionM.LocalPosition);
             }
             else
             {
-                HideSihlouette(_nextSilhouetteM);
-                PlaceSihlouette(_currentSilhouetteM, _nextPositionM.LocalPosition);
+                HideSilhouette(_nextSilhouetteM);
+                PlaceSilhouette(_currentSilhouetteM, _nextPositionM.LocalPosition);
                 _currentPositionM = _nextPositionM;
                 _nextPositionM = null;
             }
@@ -258,21 +258,21 @@ public sealed class SP_DefaultAirplane
             }
             else if (_nextSilhouetteVisibleM)
             {
-                HideSihlouette(_nextSilhouetteM);
+                HideSilhouette(_nextSilhouetteM);
                 if (_nextPositionM != null)
                 {
-                    PlaceSihlouette(_currentSilhouetteM, _nextPositionM.LocalPosition);
+                    PlaceSilhouette(_currentSilhouetteM, _nextPositionM.LocalPosition);
                 }
                 else
                 {
-                    HideSihlouette(_currentSilhouetteM);
+                    HideSilhouette(_currentSilhouetteM);
                 }
                 _currentPositionM = _nextPositionM;
                 _nextPositionM = null;
             }
             else
             {
-                HideSihlouette(_currentSilhouetteM);
+                HideSilhouette(_currentSilhouetteM);
                 _currentPositionM = null;
             }
         }
@@ -288,12 +288,12 @@ public sealed class SP_DefaultAirplane
                     (int)_nextShadow1PositionM.RadarScopeGridCoords.x != (int)_currentShadow1PositionM.RadarScopeGridCoords.x)
                 {
                     _nextSilhouetteShadow1VisibleM = true;
-                    PlaceSihlouette(_nextSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
+                    PlaceSilhouette(_nextSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
                 }
                 else
                 {
-                    HideSihlouette(_nextSilhouetteShadow1M);
-                    PlaceSihlouette(_currentSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
+                    HideSilhouette(_nextSilhouetteShadow1M);
+                    PlaceSilhouette(_currentSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
                     _currentShadow1PositionM = _nextShadow1PositionM;
                     _nextShadow1PositionM = null;
                 }
@@ -303,21 +303,21 @@ public sealed class SP_DefaultAirplane
             {
                 if (_nextSilhouetteShadow1VisibleM)
                 {
-                    HideSihlouette(_nextSilhouetteShadow1M);
+                    HideSilhouette(_nextSilhouetteShadow1M);
                     if (_nextShadow1PositionM != null)
                     {
-                        PlaceSihlouette(_currentSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
+                        PlaceSilhouette(_currentSilhouetteShadow1M, _nextShadow1PositionM.LocalPosition);
                     }
                     else
                     {
-                        HideSihlouette(_currentSilhouetteShadow1M);
+                        HideSilhouette(_currentSilhouetteShadow1M);
                     }
                     _currentShadow1PositionM = _nextShadow1PositionM;
                     _nextShadow1PositionM = null;
                 }
                 else
                 {
-                    HideSihlouette(_currentSilhouetteShadow1M);
+                    HideSilhouette(_currentSilhouetteShadow1M);
                     _currentShadow1PositionM = null;
                 }
             }
@@ -331,12 +331,12 @@ public sealed class SP_DefaultAirplane
                     (int)_nextShadow2PositionM.RadarScopeGridCoords.x != (int)_currentShadow2PositionM.RadarScopeGridCoords.x)
                 {
                     _nextSilhouetteShadow2VisibleM = true;
-                    PlaceSihlouette(_nextSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
+                    PlaceSilhouette(_nextSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
                 }
                 else
                 {
-                    HideSihlouette(_nextSilhouetteShadow2M);
-                    PlaceSihlouette(_currentSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
+                    HideSilhouette(_nextSilhouetteShadow2M);
+                    PlaceSilhouette(_currentSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
                     _currentShadow2PositionM = _nextShadow2PositionM;
                     _nextShadow2PositionM = null;
                 }
@@ -346,21 +346,21 @@ public sealed class SP_DefaultAirplane
             {
                 if (_nextSilhouetteShadow2VisibleM)
                 {
-                    HideSihlouette(_nextSilhouetteShadow2M);
+                    HideSilhouette(_nextSilhouetteShadow2M);
                     if (_nextShadow2PositionM != null)
                     {
-                        PlaceSihlouette(_currentSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
+                        PlaceSilhouette(_currentSilhouetteShadow2M, _nextShadow2PositionM.LocalPosition);
                     }
                     else
                     {
-                        HideSihlouette(_currentSilhouetteShadow2M);
+                        HideSilhouette(_currentSilhouetteShadow2M);
                     }
                     _currentShadow2PositionM = _nextShadow2PositionM;
                     _nextShadow2PositionM = null;
                 }
                 else
                 {
-                    HideSihlouette(_currentSilhouetteShadow2M);
+                    HideSilhouette(_currentSilhouetteShadow2M);
                     _currentShadow2PositionM = null;
                 }
             }
@@ -383,8 +383,8 @@ public sealed class SP_DefaultAirplane
         _nextPositionM = null;
         _currentPositionM = null;
         _isActiveM = false;
-        HideSihlouette(_nextSilhouetteM);
-        HideSihlouette(_currentSilhouetteM);
+        HideSilhouette(_nextSilhouetteM);
+        HideSilhouette(_currentSilhouetteM);
     }
 
     /// <summary>
@@ -410,12 +410,12 @@ public sealed class SP_DefaultAirplane
         return false;
     }
 
-    private void HideSihlouette(GameObject silhouette)
+    private void HideSilhouette(GameObject silhouette)
     {
-        PlaceSihlouette(silhouette, NO_COORDS);
+        PlaceSilhouette(silhouette, NO_COORDS);
     }
 
-    private void PlaceSihlouette(
+    private void PlaceSilhouette(
         GameObject silhouette,
         Vector2 localPosition)
     {

@@ -109,7 +109,7 @@ public sealed class SP_DefaultFlakCannon {
 
 	void InitHEBullet(){
 		_HEBulletM = GameObject.Instantiate(_HEBulletPrefabM);
-		_HEBulletM.name = GetType().Name + ".HEtBullet_GeneratedImage";
+		_HEBulletM.name = GetType().Name + ".HEBullet_GeneratedImage";
 		_HEBulletRectTransformM = _HEBulletM.GetComponent<RectTransform>();
 		_HEBulletRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_HEBulletRectTransformM.localScale = Vector3.one;

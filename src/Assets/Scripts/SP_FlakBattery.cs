@@ -21,12 +21,12 @@ public sealed class SP_FlakBattery
         public readonly Sprite missExplosionSpriteM;
         public readonly Common_SoundsHandler soundHandlerM;
 
-        public FlakBatteryInitParams(SP_FlakAmmoMagazine ammonMagazine, Image flakBatteryImage, GameObject crosshairPrefab,
+        public FlakBatteryInitParams(SP_FlakAmmoMagazine ammoMagazine, Image flakBatteryImage, GameObject crosshairPrefab,
                 Sprite availableCrosshairSprite, Sprite unavailableCrosshairSprite, GameObject defaultBulletPrefab, GameObject fastBulletPrefab, GameObject HEBulletPrefab,
                 GameObject flakCannonParent, GameObject explosionPrefab, String explosionAnimateStateName,
                 Sprite hitExplosionSprite, Sprite missExplosionSprite, Common_SoundsHandler soundHandler)
         {
-            this.ammoMagazineM = ammonMagazine;
+            this.ammoMagazineM = ammoMagazine;
             this.flakBatteryImageM = flakBatteryImage;
             this.crosshairPrefabM = crosshairPrefab;
             this.availableCrosshairSpriteM = availableCrosshairSprite;

@@ -69,8 +69,8 @@ public sealed class SP_GameManager : MonoBehaviour
     private float _currentRadarSweepTimeM;
     private GameObject _currentRadarSweepLineM;
     private RadarSweepDirectionEnum _currentRadarSweepDirectionM = RadarSweepDirectionEnum.RIGHT;
-    private Vector3 _currentRadarSweepositionStartM = Vector3.zero;
-    private Vector3 _currentRadarSweepositionStopM = Vector3.zero;
+    private Vector3 _currentRadarSweepPositionStartM = Vector3.zero;
+    private Vector3 _currentRadarSweepPositionStopM = Vector3.zero;
     private int _currentRadarSweepPositionM = -1;
     private Vector2 _currentClickM = Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
     private bool _currentClickInitiatedWithinRadarScopeM = false;
@@ -120,11 +120,11 @@ public sealed class SP_GameManager : MonoBehaviour
                 InitRadarSweep(_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT ? RadarSweepDirectionEnum.LEFT : RadarSweepDirectionEnum.RIGHT);
                 _airplaneSquadronM.RadarSweepChange(Common_StaticData.MiscellaneousGameSettings.SimultaneouslyDetectedPlanesNum[ScoreDependentSettingsIndex]);
             }
-            _currentRadarSweepLineM.GetComponent<RectTransform>().anchoredPosition = Vector3.Lerp(_currentRadarSweepositionStartM, _currentRadarSweepositionStopM, _currentRadarSweepTimeM / _currentRadarSweepIntervalM);
-            int radarSweepCurrentPositionM = RadarSweepPosition;
-            if (_currentRadarSweepPositionM != radarSweepCurrentPositionM)
+            _currentRadarSweepLineM.GetComponent<RectTransform>().anchoredPosition = Vector3.Lerp(_currentRadarSweepPositionStartM, _currentRadarSweepPositionStopM, _currentRadarSweepTimeM / _currentRadarSweepIntervalM);
+            int radarSweepCurrentPosition = RadarSweepPosition;
+            if (_currentRadarSweepPositionM != radarSweepCurrentPosition)
             {
-                _currentRadarSweepPositionM = radarSweepCurrentPositionM;
+                _currentRadarSweepPositionM = radarSweepCurrentPosition;
                 _airplaneSquadronM.RadarSweepNewPosition(_currentRadarSweepPositionM);
             }
 
@@ -265,8 +265,8 @@ public sealed class SP_GameManager : MonoBehaviour
         _currentRadarSweepIntervalM = RadarSweepInterval;
         _currentRadarSweepTimeM = 0;
         _currentRadarSweepLineM = (_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ?  rightRadarSearchLineM : leftRadarSearchLineM;
-        _currentRadarSweepositionStartM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? -144f : 1584f, -960f);
-        _currentRadarSweepositionStopM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? 1584f : -144f, -960f);
+        _currentRadarSweepPositionStartM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? -144f : 1584f, -960f);
+        _currentRadarSweepPositionStopM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? 1584f : -144f, -960f);
     }
 
     private int RadarSweepPosition
@@ -419,9 +419,9 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void UpdateGameLivesIcons()
     {
-        for (int job = 0; job < (5 - _numLivesM); ++job)
+        for (int i = 0; i < (5 - _numLivesM); ++i)
         {
-            gameLivesIconsM[job].transform.localScale = Vector3.zero;
+            gameLivesIconsM[i].transform.localScale = Vector3.zero;
         }
     }
 

@@ -45,7 +45,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	private const int SCORE_INDEX_WIDTH = 134;
 	private const int SCORE_PLAYER_NAME_WIDTH = 800;
 	private const int SCORE_VALUE_WIDTH = 134;	
-	private const int SCORE_NAX_PLAYER_NAME_LENGTH = 12;
+	private const int SCORE_MAX_PLAYER_NAME_LENGTH = 12;
 	private const string SCORE_FOCUS_CONTROL_NAME = "SetPlayerName";
 
 	private string _sceneNameToLoadAfterAd = "MainMenu";
@@ -56,7 +56,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	
 	///////////////////////////////////////////////////////////////////////////
 	void Start() {
-		foreach (Button temp_Button in bulletTypesButtonsM) {
+		foreach (Button button in bulletTypesButtonsM) {
 		}
 		
 		endPlayCanvasM.enabled = false;
@@ -93,28 +93,28 @@ public class SP_TransitionHandler : MonoBehaviour {
 		#endif
 
 		if ((Input.touchCount > 0) && _localHighScoresShownM) {
-			Touch temp_Touch = Input.touches[0];
+			Touch touch = Input.touches[0];
 			
-			if ((temp_Touch.phase == TouchPhase.Moved) && _canScrollHighScoresM) {
-				float frameRateAdjustment = Time.deltaTime / temp_Touch.deltaTime;
+			if ((touch.phase == TouchPhase.Moved) && _canScrollHighScoresM) {
+				float frameRateAdjustment = Time.deltaTime / touch.deltaTime;
 				
 				if ((frameRateAdjustment == 0.0f) || float.IsNaN(frameRateAdjustment) || float.IsInfinity(frameRateAdjustment)) {
 					frameRateAdjustment = 1.0f;
 				}
 				
-				_highScoreScrollPositionM.y += (temp_Touch.deltaPosition * frameRateAdjustment).y;
+				_highScoreScrollPositionM.y += (touch.deltaPosition * frameRateAdjustment).y;
 			}
-			else if (temp_Touch.phase == TouchPhase.Began) {
+			else if (touch.phase == TouchPhase.Began) {
 				Rect topLeftPanelRect = new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
 				                                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD),
 				                                 Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PANEL_WIDTH),
 				                                 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_PANEL_HEIGHT));
 				
-				if (topLeftPanelRect.Contains(new Vector2(temp_Touch.position.x, Screen.height - temp_Touch.position.y))) {
+				if (topLeftPanelRect.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y))) {
 					_canScrollHighScoresM = true;
 				}
 			}
-			else if ((temp_Touch.phase == TouchPhase.Canceled) || (temp_Touch.phase == TouchPhase.Ended)) {
+			else if ((touch.phase == TouchPhase.Canceled) || (touch.phase == TouchPhase.Ended)) {
 				_canScrollHighScoresM = false;
 			}
 		}
@@ -297,8 +297,8 @@ public class SP_TransitionHandler : MonoBehaviour {
 		soundsButtonM.enabled = newVal;
 		soundsVolumeSliderM.enabled = newVal;
 		
-		foreach (Button temp_Button in bulletTypesButtonsM) {
-			temp_Button.enabled = newVal;
+		foreach (Button button in bulletTypesButtonsM) {
+			button.enabled = newVal;
 		}
 		
 		fireButtonM.enabled = newVal;
@@ -338,24 +338,24 @@ public class SP_TransitionHandler : MonoBehaviour {
 				                                            GUIStyle.none,
 				                                            GUIStyle.none);
 				
-			for (int temp_Int = 0 ; temp_Int < _highScoreIndexM ; temp_Int++) {
+			for (int i = 0 ; i < _highScoreIndexM ; i++) {
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (i * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_INDEX_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          string.Empty + (temp_Int + 1), highScoreFontStyle);
+				          string.Empty + (i + 1), highScoreFontStyle);
 				
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (i * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          _highScoresM.GetLocalScore(temp_Int).playerNameM, highScoreFontStyle);
+				          _highScoresM.GetLocalScore(i).playerNameM, highScoreFontStyle);
 				
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH + SCORE_PLAYER_NAME_WIDTH),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (temp_Int * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + (i * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_VALUE_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          string.Empty + _highScoresM.GetLocalScore(temp_Int).scoreM, highScoreFontStyle);
+				          string.Empty + _highScoresM.GetLocalScore(i).scoreM, highScoreFontStyle);
 			}
 		
 			GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
@@ -370,7 +370,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			                                                    	 Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
 			                                                    	 Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
 			                                      _highScorePlayerNameM,
-			                                      SCORE_NAX_PLAYER_NAME_LENGTH,
+			                                      SCORE_MAX_PLAYER_NAME_LENGTH,
 			                                      highScoreFontStyle);
 			
 			GUI.Box(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
@@ -385,24 +385,24 @@ public class SP_TransitionHandler : MonoBehaviour {
 			                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
 			          string.Empty + gameManagerM.CurrentScore.scoreM, highScoreFontStyle);
 			
-			for (int temp_Int = _highScoreIndexM ; temp_Int < (_highScoresM.LocalLength - 1) ; temp_Int++) {
+			for (int i = _highScoreIndexM ; i < (_highScoresM.LocalLength - 1) ; i++) {
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((i + 1) * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_INDEX_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          string.Empty + (temp_Int + 2), highScoreFontStyle);
+				          string.Empty + (i + 2), highScoreFontStyle);
 				
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((i + 1) * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_PLAYER_NAME_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          _highScoresM.GetLocalScore(temp_Int).playerNameM, highScoreFontStyle);
+				          _highScoresM.GetLocalScore(i).playerNameM, highScoreFontStyle);
 				
 				GUI.Label(new Rect(Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_TOP_LEFT_PANEL_X_COORD + SCORE_INDEX_WIDTH + SCORE_PLAYER_NAME_WIDTH),
-				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((temp_Int + 1) * SCORE_LINE_HEIGHT)),
+				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_TOP_LEFT_PANEL_Y_COORD + ((i + 1) * SCORE_LINE_HEIGHT)),
 				                   Common_StaticData.MiscellaneousGameSizes.FromXCoordToScreenXCoord(SCORE_VALUE_WIDTH),
 				                   Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(SCORE_LINE_HEIGHT)),
-				          string.Empty + _highScoresM.GetLocalScore(temp_Int).scoreM, highScoreFontStyle);
+				          string.Empty + _highScoresM.GetLocalScore(i).scoreM, highScoreFontStyle);
 			}
 			
 			GUI.EndScrollView();
@@ -443,8 +443,8 @@ public class SP_TransitionHandler : MonoBehaviour {
 	private void PrepLeaveScene() {
 		AdsCleanup();
 		
-		Common_HighScores.Common_ScoreEntry temp_ScoreEntry = gameManagerM.CurrentScore;
+		Common_HighScores.Common_ScoreEntry currentScore = gameManagerM.CurrentScore;
 		
-		Common_Analytics.Instance.AnalyticsGameplayEnded(temp_ScoreEntry.scoreM, temp_ScoreEntry.playTimeM);
+		Common_Analytics.Instance.AnalyticsGameplayEnded(currentScore.scoreM, currentScore.playTimeM);
 	}	
 }

@@ -26,10 +26,10 @@ public sealed class Common_HighScores
 	public Common_HighScores()
 	{
 		_scoresM = new Common_HighScores.Common_ScoreEntry[10];
-		InitalizeLocalHighScores();
+		InitializeLocalHighScores();
 	}
 	
-	private void InitalizeLocalHighScores()
+	private void InitializeLocalHighScores()
 	{
 		for (int i = 0; i < _scoresM.Length; i++)
         {
@@ -61,7 +61,7 @@ public sealed class Common_HighScores
             PlayerPrefs.DeleteKey("LocalHighScorePlayTime" + i);
         }
 
-        InitalizeLocalHighScores();
+        InitializeLocalHighScores();
     }
 
 	//Check if new score is high score
