@@ -168,7 +168,7 @@ public sealed class Common_StaticData {
       public static Vector2 GetPositionAtScreenCoordFullScreenParent(Vector2 screenCoords, GameObject objectToPut) {
          RectTransform rectToPutTransform = objectToPut.GetComponent<RectTransform>();
          Vector2 position = new Vector2(screenCoords.x + (rectToPutTransform.pivot.x - REFERENCE_PIVOT) * rectToPutTransform.sizeDelta.x * rectToPutTransform.localScale.x,
-                                        screenCoords.y - (0.5f - rectToPutTransform.pivot.y) * rectToPutTransform.sizeDelta.y * rectToPutTransform.localScale.y);
+                                        screenCoords.y - (REFERENCE_PIVOT - rectToPutTransform.pivot.y) * rectToPutTransform.sizeDelta.y * rectToPutTransform.localScale.y);
          return position;
       }
 

@@ -217,11 +217,11 @@ public class MM_TransitionHandler : MonoBehaviour
 	{
 		if( loggedIn ) {
 			loginBtnM.image.sprite = loginImageM;
-			loginTextM.text = string.Format( "Signed in as {0}.{1}", Common_OnlinePlay.Instance.UserName, LOGGED_IN_MESSAGE_SUFFIX );
+			loginTextM.text = string.Format( Common_StaticData.MiscellaneousGameSettings.LOGGED_IN_MESSAGE_FORMAT, Common_OnlinePlay.Instance.UserName, LOGGED_IN_MESSAGE_SUFFIX );
 		}
 		else {
 			loginBtnM.image.sprite = logoutImageM;
-			loginTextM.text = string.Format( "Not signed in.{0}", LOGGED_OUT_MESSAGE_SUFFIX );
+			loginTextM.text = string.Format( Common_StaticData.MiscellaneousGameSettings.LOGGED_OUT_MESSAGE_FORMAT, LOGGED_OUT_MESSAGE_SUFFIX );
 		}
 	}
 
@@ -274,9 +274,9 @@ public class MM_TransitionHandler : MonoBehaviour
 	
 	IEnumerator NewGameInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		PrepLeaveScene( );
-		SceneManager.LoadScene( "SinglePlayer" );
+		SceneManager.LoadScene( Common_StaticData.Levels.SINGLE_PLAYER );
 	}
 
 	public void ShowHowToPlay( )
@@ -287,9 +287,9 @@ public class MM_TransitionHandler : MonoBehaviour
 	
 	IEnumerator ShowHowToPlayInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		PrepLeaveScene( );
-		SceneManager.LoadScene( "HowToPlay" );
+		SceneManager.LoadScene( Common_StaticData.Levels.HOW_TO_PLAY );
 	}
 	
 	public void ShowHighScores( )
@@ -322,9 +322,9 @@ public class MM_TransitionHandler : MonoBehaviour
 
 	IEnumerator ShowCreditsInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		PrepLeaveScene( );
-		SceneManager.LoadScene( "Credits" );
+		SceneManager.LoadScene( Common_StaticData.Levels.CREDITS );
 	}
 
 	public void AskQuit( )
@@ -381,7 +381,7 @@ public class MM_TransitionHandler : MonoBehaviour
 	
 	IEnumerator QuitGameInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		QuitGameInstantly( );
 	}
 
@@ -401,7 +401,7 @@ public class MM_TransitionHandler : MonoBehaviour
 	
 	IEnumerator ShareGameInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		Common_Analytics.Instance.AnalyticsShare( );
 		AndroidJavaClass intentClass = new AndroidJavaClass( "android.content.Intent" );
 		AndroidJavaObject intentObject = new AndroidJavaObject( "android.content.Intent" );
@@ -423,7 +423,7 @@ public class MM_TransitionHandler : MonoBehaviour
 	
 	IEnumerator RateGameInternal( )
 	{
-		yield return new WaitForSeconds( 0.5F );
+		yield return new WaitForSeconds( Common_StaticData.SoundsReferences.SOUNDS_WAIT_S );
 		Common_Analytics.Instance.AnalyticsRate( );
 		Application.OpenURL( SHARE_BODY );
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public sealed class SP_AirplaneSquadron
 {
-	private SP_DefaultAirplane[ ] _airplanesM = new SP_DefaultAirplane[ 20 ];
+	private SP_DefaultAirplane[ ] _airplanesM = new SP_DefaultAirplane[ Common_StaticData.MiscellaneousGameSettings.MAX_NUM_AIRPLANES ];
 
 	public delegate void LocalPositionInquiry( RadarScopeAndLocalPositionPair radarScopeGridCoords );
 	public LocalPositionInquiry OnInquireLocalPosition;
@@ -116,7 +116,7 @@ public sealed class SP_AirplaneSquadron
 	public void ActivatePlanesAtNewRadarSweep( int maxActiveAirplanes )
 	{
 		// sanity check
-		int maxActivePlanes = ( 0 > maxActiveAirplanes ? 0 : ( 20 <= maxActiveAirplanes ? 20 : maxActiveAirplanes ) );
+		int maxActivePlanes = ( 0 > maxActiveAirplanes ? 0 : ( Common_StaticData.MiscellaneousGameSettings.MAX_NUM_AIRPLANES <= maxActiveAirplanes ? Common_StaticData.MiscellaneousGameSettings.MAX_NUM_AIRPLANES : maxActiveAirplanes ) );
 		int currentActive = 0;
 		int onStart = 0;
 
@@ -145,8 +145,8 @@ public sealed class SP_AirplaneSquadron
 		}
 		
 		// prevent unfair starts from screen edge
-		if( ( 10 - onStart ) < howManyToActivate ) {
-			howManyToActivate = 10 - onStart;
+		if( ( Common_StaticData.MiscellaneousGameSettings.MAX_FIRST_ROW_NUM_AIRPLANES - onStart ) < howManyToActivate ) {
+			howManyToActivate = Common_StaticData.MiscellaneousGameSettings.MAX_FIRST_ROW_NUM_AIRPLANES - onStart;
 		}
 		
 		if( 0 < howManyToActivate ) {

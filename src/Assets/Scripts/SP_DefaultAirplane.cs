@@ -97,7 +97,7 @@ public sealed class SP_DefaultAirplane
             NO_COORDS.y,
             0.0f);
         rt.localScale = Vector3.one;
-        rt.sizeDelta = new Vector2(90.0f, 90.0f);
+        rt.sizeDelta = new Vector2(DEFAULT_AIRPLANE_SIZE, DEFAULT_AIRPLANE_SIZE);
         rt.transform.SetParent(parent.transform);
 
         return silhouette;
@@ -134,7 +134,7 @@ public sealed class SP_DefaultAirplane
                 do
                 {
                     npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(
-                        new Vector2(Random.Range(0, 15), 0.0f));
+                        new Vector2(Random.Range(0, RADAR_SCOPE_CELLS_NUM_COLUMNS), 0.0f));
                     OnInquireLocalPosition(npair);
                 } while (npair.CompatiblePair == false);
             }
@@ -155,31 +155,29 @@ public sealed class SP_DefaultAirplane
                 {
                     // The airplane tries its moves in a random order until one is free.
 
-                    // The moves: left, down left, down, down right, right.
-
-                    switch (Random.Range(0, 5))
+                    switch (Random.Range(0, SP_AirplaneSquadron.AirplaneCourse.MAX_COURSE))
                     {
-                        case 0:
+                        case SP_AirplaneSquadron.AirplaneCourse.LEFT:
                             if (leftMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.left);
                             leftMovingPossibilityTested = true;
                             break;
-                        case 1:
+                        case SP_AirplaneSquadron.AirplaneCourse.DOWN_LEFT:
                             if (downLeftMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + new Vector2(-1.0f, 1.0f));
                             downLeftMovingPossibilityTested = true;
                             break;
-                        case 2:
+                        case SP_AirplaneSquadron.AirplaneCourse.DOWN:
                             if (downMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.up);
                             downMovingPossibilityTested = true;
                             break;
-                        case 3:
+                        case SP_AirplaneSquadron.AirplaneCourse.DOWN_RIGHT:
                             if (downRightMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.one);
                             downRightMovingPossibilityTested = true;
                             break;
-                        case 4:
+                        case SP_AirplaneSquadron.AirplaneCourse.RIGHT:
                             if (rightMovingPossibilityTested) continue;
                             npair = new SP_AirplaneSquadron.RadarScopeAndLocalPositionPair(_currentPositionM.RadarScopeGridCoords + Vector2.right);
                             rightMovingPossibilityTested = true;

@@ -83,7 +83,7 @@ public sealed class SP_DefaultFlakCannon {
 		_crosshairRectTransformM = _crosshairM.GetComponent<RectTransform>();
 		_crosshairRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_crosshairRectTransformM.localScale = Vector3.one;
-		_crosshairRectTransformM.sizeDelta = new Vector2(90.0f, 90.0f);
+		_crosshairRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.CROSSHAIR_SIZE, Common_StaticData.MiscellaneousGameSizes.CROSSHAIR_SIZE);
 		_crosshairRectTransformM.transform.SetParent(_parentM.transform);
 	}
 
@@ -93,7 +93,7 @@ public sealed class SP_DefaultFlakCannon {
 		_defaultBulletRectTransformM = _defaultBulletM.GetComponent<RectTransform>();
 		_defaultBulletRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_defaultBulletRectTransformM.localScale = Vector3.one;
-		_defaultBulletRectTransformM.sizeDelta = new Vector2(15.0f, 96.0f);
+		_defaultBulletRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.DEFAULT_BULLET_X_SIZE, Common_StaticData.MiscellaneousGameSizes.DEFAULT_BULLET_Y_SIZE);
 		_defaultBulletRectTransformM.transform.SetParent(_parentM.transform);
 	}
 
@@ -103,7 +103,7 @@ public sealed class SP_DefaultFlakCannon {
 		_fastBulletRectTransformM = _fastBulletM.GetComponent<RectTransform>();
 		_fastBulletRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_fastBulletRectTransformM.localScale = Vector3.one;
-		_fastBulletRectTransformM.sizeDelta = new Vector2(15.0f, 96.0f);
+		_fastBulletRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.DEFAULT_BULLET_X_SIZE, Common_StaticData.MiscellaneousGameSizes.DEFAULT_BULLET_Y_SIZE);
 		_fastBulletRectTransformM.transform.SetParent(_parentM.transform);
 	}
 
@@ -113,7 +113,7 @@ public sealed class SP_DefaultFlakCannon {
 		_HEBulletRectTransformM = _HEBulletM.GetComponent<RectTransform>();
 		_HEBulletRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_HEBulletRectTransformM.localScale = Vector3.one;
-		_HEBulletRectTransformM.sizeDelta = new Vector2(30.0f, 96.0f);
+		_HEBulletRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.HE_BULLET_X_SIZE, Common_StaticData.MiscellaneousGameSizes.HE_BULLET_Y_SIZE);
 		_HEBulletRectTransformM.transform.SetParent(_parentM.transform);
 	}
 
@@ -123,7 +123,7 @@ public sealed class SP_DefaultFlakCannon {
 		_explosionRectTransformM = _explosionM.GetComponent<RectTransform>();
 		_explosionRectTransformM.localPosition = new Vector3(Common_StaticData.MiscellaneousGameSizes.NO_COORDS.x, Common_StaticData.MiscellaneousGameSizes.NO_COORDS.y, 0.0f);
 		_explosionRectTransformM.localScale = Vector3.zero;
-		_explosionRectTransformM.sizeDelta = new Vector2(96.0f, 96.0f);
+		_explosionRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE, Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE);
 		_explosionRectTransformM.transform.SetParent(_parentM.transform);
 	}
 
@@ -146,40 +146,40 @@ public sealed class SP_DefaultFlakCannon {
 		if(!CanFire){ return; }
 		_initialFirePlayTimeM = _currentPlayTimeM;
 		_finalFirePlayTimeM = _currentPlayTimeM;
-		_reloadPlayTimeM = _currentPlayTimeM + 2.0f;
+		_reloadPlayTimeM = _currentPlayTimeM + Common_StaticData.MiscellaneousGameTimings.DEFAULT_FLAK_CANNON_RELOAD_TIME_S;
 		_crosshairM.GetComponent<Image>().sprite = _unavailableCrosshairSpriteM;
 		switch(bulletType){
 			case SP_FlakAmmoMagazine.BulletTypesEnum.DEFAULT:
 				_currentBulletRectTransformM = _defaultBulletRectTransformM;
-				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / 2360.0f);
+				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / Common_StaticData.MiscellaneousGameTimings.DEFAULT_FLAK_BULLET_SPEED_COORDS_PER_S);
 				Vector2 coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _defaultBulletM);
 				_currentBulletFinalLocalPositionM = new Vector3(coords.x, coords.y, 0.0f);
 				_currentImpacts[0] = new SP_FlakBattery.FlakImpactStatus(_aimRadarScopeGridCoordsM, 1);
 				coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _explosionM);
 				_explosionRectTransformM.localPosition = new Vector3(coords.x, coords.y, 0.0f);
-				_explosionRectTransformM.sizeDelta = new Vector2(96.0f, 96.0f);
+				_explosionRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE, Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE);
 				_explosionRectTransformM.localScale = Vector3.zero;
 			break;
 			case SP_FlakAmmoMagazine.BulletTypesEnum.FAST:
 				_currentBulletRectTransformM = _fastBulletRectTransformM;
-				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / 4720.0f);
+				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / Common_StaticData.MiscellaneousGameTimings.FAST_FLAK_BULLET_SPEED_COORDS_PER_S);
 				coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _fastBulletM);
 				_currentBulletFinalLocalPositionM = new Vector3(coords.x, coords.y, 0.0f);
 				_currentImpacts[0] = new SP_FlakBattery.FlakImpactStatus(_aimRadarScopeGridCoordsM, 1);
 				coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _explosionM);
 				_explosionRectTransformM.localPosition = new Vector3(coords.x, coords.y, 0.0f);
-				_explosionRectTransformM.sizeDelta = new Vector2(96.0f, 96.0f);
+				_explosionRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE, Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE);
 				_explosionRectTransformM.localScale = Vector3.zero;
 			break;
 			case SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES:
 				_currentBulletRectTransformM = _HEBulletRectTransformM;
-				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / 2360.0f);
+				_finalFirePlayTimeM = _currentPlayTimeM + (Vector2.Distance(_aimLocalCoordsM, _flakBatteryLocalCoordsM) / Common_StaticData.MiscellaneousGameTimings.DEFAULT_FLAK_BULLET_SPEED_COORDS_PER_S);
 				coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _HEBulletM);
 				_currentBulletFinalLocalPositionM = new Vector3(coords.x, coords.y, 0.0f);
 				_currentImpacts[0] = new SP_FlakBattery.FlakImpactStatus(_aimRadarScopeGridCoordsM, 2);
 				coords = Common_StaticData.MiscellaneousGameSizes.GetPositionAtScreenCoordFullScreenParent(_aimLocalCoordsM, _explosionM);
 				_explosionRectTransformM.localPosition = new Vector3(coords.x, coords.y, 0.0f);
-				_explosionRectTransformM.sizeDelta = new Vector2(96.0f * 2.5f, 96.0f * 2.5f);
+				_explosionRectTransformM.sizeDelta = new Vector2(Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE * 2.5f, Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE * 2.5f);
 				_explosionRectTransformM.localScale = Vector3.zero;
 			break;
 			default:

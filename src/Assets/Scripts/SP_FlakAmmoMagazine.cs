@@ -49,12 +49,12 @@ public sealed class SP_FlakAmmoMagazine
         }
         else
         {
-            _playerPrefsKeysPrefixM = "LocalPlay";
+            _playerPrefsKeysPrefixM = Common_StaticData.PlayerPrefsSettings.LOCAL_PLAYER_ID_PREFIX;
         }
 
-        _creditsM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + "Credit", 0);
-        _fastBulletsQtyM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.FAST) + "AmmoQty", 0);
-        _HEBulletsQtyM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.HIGH_EXPLOSIVES) + "AmmoQty", 0);
+        _creditsM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_CREDIT_SUFFIX_KEY_INT, 0);
+        _fastBulletsQtyM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.FAST) + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_AMMO_TYPE_SUFFIX_KEY_INT, 0);
+        _HEBulletsQtyM = Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.HIGH_EXPLOSIVES) + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_AMMO_TYPE_SUFFIX_KEY_INT, 0);
     }
 
     private string GetBulletTypePPKeySuffix(BulletTypesEnum type)
@@ -216,9 +216,9 @@ public sealed class SP_FlakAmmoMagazine
 
     public void SaveProgress()
     {
-        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + "Credit", _creditsM);
+        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_CREDIT_SUFFIX_KEY_INT, _creditsM);
 
-        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.FAST) + "AmmoQty", _fastBulletsQtyM);
-        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.HIGH_EXPLOSIVES) + "AmmoQty", _HEBulletsQtyM);
+        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.FAST) + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_AMMO_TYPE_SUFFIX_KEY_INT, _fastBulletsQtyM);
+        Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(_playerPrefsKeysPrefixM + GetBulletTypePPKeySuffix(BulletTypesEnum.HIGH_EXPLOSIVES) + Common_StaticData.PlayerPrefsSettings.FLAK_AMMO_MAGAZINE_AMMO_TYPE_SUFFIX_KEY_INT, _HEBulletsQtyM);
     }
 }

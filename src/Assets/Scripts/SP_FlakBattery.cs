@@ -171,7 +171,7 @@ public sealed class SP_FlakBattery
         var lookRotation = Quaternion.LookRotation(direction, new Vector3(1.0f, 0.0f, 0.0f));
         
         _finalRotationM = lookRotation * Quaternion.Euler(0, 90, 90);
-        _finalRotationPlayTimeM = _initialRotationPlayTimeM + (Mathf.Abs(NormalizeZRotation(_finalRotationM.eulerAngles.z) - NormalizeZRotation(_initialRotationM.eulerAngles.z)) / 180.0f);
+        _finalRotationPlayTimeM = _initialRotationPlayTimeM + (Mathf.Abs(NormalizeZRotation(_finalRotationM.eulerAngles.z) - NormalizeZRotation(_initialRotationM.eulerAngles.z)) / Common_StaticData.MiscellaneousGameTimings.FLAK_BATTERY_ROTATION_SPEED_DEG_PER_S);
     }
 
     public struct Status

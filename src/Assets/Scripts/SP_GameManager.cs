@@ -58,7 +58,7 @@ public sealed class SP_GameManager : MonoBehaviour
     private readonly Color FLAK_STATUS_FIRING_COLOR = Color.yellow;
     private readonly Color FLAK_STATUS_RELOADING_COLOR = Color.yellow;
 
-    private int _numLivesM = 5;
+    private int _numLivesM = Common_StaticData.MiscellaneousGameSettings.GAME_LIVES_NUM;
 
     private bool _pausedM = false;
     private int _currentScoreM = 0;
@@ -199,7 +199,7 @@ public sealed class SP_GameManager : MonoBehaviour
 
             _flakBatteryM.TakeAimAtLocalCoords(Common_StaticData.MiscellaneousGameSizes.GetLocalPositionAtScreenCoordFullScreenParent(GetCenterOfGridCell(newAimRadarScopeCoords)), newAimRadarScopeCoords);
 
-            if ((_previousClickRadarScopeGridCoordM == newAimRadarScopeCoords) && (0.4f >= Mathf.Abs(_playTimeM - _previousClickEndTimeM)))
+            if ((_previousClickRadarScopeGridCoordM == newAimRadarScopeCoords) && (Common_StaticData.MiscellaneousGameTimings.CLICK_INTERVAL_FOR_TAP_S >= Mathf.Abs(_playTimeM - _previousClickEndTimeM)))
             {
                 _flakBatteryM.Fire();
             }
@@ -265,8 +265,8 @@ public sealed class SP_GameManager : MonoBehaviour
         _currentRadarSweepIntervalM = RadarSweepInterval;
         _currentRadarSweepTimeM = 0;
         _currentRadarSweepLineM = (_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ?  rightRadarSearchLineM : leftRadarSearchLineM;
-        _currentRadarSweepPositionStartM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? -144f : 1584f, -960f);
-        _currentRadarSweepPositionStopM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? 1584f : -144f, -960f);
+        _currentRadarSweepPositionStartM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_LEFT_X_COORD : Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_RIGHT_X_COORD, Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_Y_COORD);
+        _currentRadarSweepPositionStopM = new Vector3((_currentRadarSweepDirectionM == RadarSweepDirectionEnum.RIGHT) ? Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_RIGHT_X_COORD : Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_LEFT_X_COORD, Common_StaticData.MiscellaneousGameSizes.RADAR_SCAN_LINE_Y_COORD);
     }
 
     private int RadarSweepPosition
@@ -274,8 +274,8 @@ public sealed class SP_GameManager : MonoBehaviour
         get
         {
             int pos = (int)_currentRadarSweepLineM.GetComponent<RectTransform>().anchoredPosition.x;
-            int result = pos / 96;
-            return ((0 <= pos) && (15 > result)) ? result : -1;
+            int result = pos / Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE;
+            return ((0 <= pos) && (Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELLS_NUM_COLUMNS > result)) ? result : -1;
         }
     }
 
@@ -307,7 +307,7 @@ public sealed class SP_GameManager : MonoBehaviour
     private bool ClickIsWithinRadarScope(Vector2 click)
     {
         return (0 <= click.x) && (Common_StaticData.MiscellaneousGameSizes.SCREEN_X_SIZE >= click.x)
-            && (-2240f <= click.y) && (-320f >= click.y);
+            && (Common_StaticData.MiscellaneousGameSizes.CLICK_MIN_Y_COORD <= click.y) && (Common_StaticData.MiscellaneousGameSizes.CLICK_MAX_Y_COORD >= click.y);
     }
 
     private Vector2 CurrentClickRadarScopeGridCoord
@@ -323,12 +323,12 @@ public sealed class SP_GameManager : MonoBehaviour
         if (!ClickIsWithinRadarScope(click))
             return Common_StaticData.MiscellaneousGameSizes.NO_COORDS;
 
-        return new Vector2((int)(click.x / 96f), (int)(20f - (click.y + 2240f) / 96f));
+        return new Vector2((int)(click.x / Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE), (int)(Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELLS_NUM_ROWS - (click.y - Common_StaticData.MiscellaneousGameSizes.CLICK_MIN_Y_COORD) / Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE));
     }
 
     private Vector2 GetCenterOfGridCell(Vector2 gridCoords)
     {
-        return new Vector2((gridCoords.x * 96f) + 48f, (-1 * gridCoords.y * 96f) - 48f - 320f);
+        return new Vector2((gridCoords.x * Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE) + 48f, (-1 * gridCoords.y * Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELL_SIZE) - 48f - 320f);
     }
 
     public bool Paused
@@ -392,7 +392,7 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void InquireLocalCoords(SP_AirplaneSquadron.RadarScopeAndLocalPositionPair radarScopeGridCoords)
     {
-        if ((radarScopeGridCoords.RadarScopeGridCoords.x < 0) || (radarScopeGridCoords.RadarScopeGridCoords.x >= 15) || (radarScopeGridCoords.RadarScopeGridCoords.y < 0) || (radarScopeGridCoords.RadarScopeGridCoords.y >= 20))
+        if ((radarScopeGridCoords.RadarScopeGridCoords.x < 0) || (radarScopeGridCoords.RadarScopeGridCoords.x >= Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELLS_NUM_COLUMNS) || (radarScopeGridCoords.RadarScopeGridCoords.y < 0) || (radarScopeGridCoords.RadarScopeGridCoords.y >= Common_StaticData.MiscellaneousGameSizes.RADAR_SCOPE_CELLS_NUM_ROWS))
         {
             radarScopeGridCoords.CompatiblePair = false;
         }
@@ -419,7 +419,7 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void UpdateGameLivesIcons()
     {
-        for (int i = 0; i < (5 - _numLivesM); ++i)
+        for (int i = 0; i < (Common_StaticData.MiscellaneousGameSettings.GAME_LIVES_NUM - _numLivesM); ++i)
         {
             gameLivesIconsM[i].transform.localScale = Vector3.zero;
         }
@@ -561,7 +561,7 @@ public sealed class SP_GameManager : MonoBehaviour
     {
         get
         {
-            return new Common_HighScores.Common_ScoreEntry(Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs("HighScorePreviousPlayerName", "Player"), _currentScoreM, _playTimeM);
+            return new Common_HighScores.Common_ScoreEntry(Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_PREVIOUS_PLAYER_NAME_KEY_STRING, Common_StaticData.HighScoreReferences.GENERIC_PLAYER_NAME), _currentScoreM, _playTimeM);
         }
     }
 }

@@ -34,7 +34,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	private bool			_canScrollHighScoresM = false;
 	private Vector2			_highScoreScrollPositionM = Vector2.zero;
 	private int 			_highScoreIndexM = 0;
-	private string			_highScorePlayerNameM = "Player";
+	private string			_highScorePlayerNameM = Common_StaticData.HighScoreReferences.GENERIC_PLAYER_NAME;
 	private TouchScreenKeyboard _keyboardM;
 
 	private const int SCORE_TOP_LEFT_PANEL_X_COORD = 50;
@@ -48,7 +48,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	private const int SCORE_MAX_PLAYER_NAME_LENGTH = 12;
 	private const string SCORE_FOCUS_CONTROL_NAME = "SetPlayerName";
 
-	private string _sceneNameToLoadAfterAd = "MainMenu";
+	private string _sceneNameToLoadAfterAd = Common_StaticData.Levels.MAIN_MENU;
 
 	///////////////////////////////////////////////////////////////////////////
 	private void Awake() {
@@ -128,7 +128,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	///////////////////////////////////////////////////////////////////////////	
 	private IEnumerator PrepInterstitialInternal() {
 		// wait before asking 
-		yield return new WaitForSeconds(5.0f);	
+		yield return new WaitForSeconds(Common_StaticData.AdsReferences.INTERSTITIAL_ADS_PREP_DELAY_S);	
 		Common_AdManager.Instance.PrepInterstitial();
 	}
 	
@@ -172,7 +172,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			}
 			
 			if (Common_AdManager.Instance.CanShowInterstitial) {
-				_sceneNameToLoadAfterAd = "SinglePlayer";
+				_sceneNameToLoadAfterAd = Common_StaticData.Levels.SINGLE_PLAYER;
 				Common_AdManager.Instance.ShowInterstitial();
 			}
 			else {
@@ -183,16 +183,16 @@ public class SP_TransitionHandler : MonoBehaviour {
 	
 	///////////////////////////////////////////////////////////////////////////
 	private IEnumerator ReloadSceneInternal() {
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(Common_StaticData.SoundsReferences.SOUNDS_WAIT_S);
 		
 		PrepLeaveScene();		
-		SceneManager.LoadScene("SinglePlayer");
+		SceneManager.LoadScene(Common_StaticData.Levels.SINGLE_PLAYER);
 	}
 	
 	///////////////////////////////////////////////////////////////////////////	
 	private void LoadMainMenuOrShowAd() {
 		if (Common_AdManager.Instance.CanShowInterstitial) {
-			_sceneNameToLoadAfterAd = "MainMenu";
+			_sceneNameToLoadAfterAd = Common_StaticData.Levels.MAIN_MENU;
 			Common_AdManager.Instance.ShowInterstitial();
 		}
 		else {
@@ -203,7 +203,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	///////////////////////////////////////////////////////////////////////////
 	public void ExitToMainMenu() {
 		soundHandlerM.PlayClickSound();
-		if (! Common_OnlinePlay.Instance.IsLoggedIn && ((_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1) || _isGameOverM)) {
+		if (! Common_OnlinePlay.Instance.IsLoggedIn && ((_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == Common_StaticData.HighScoreReferences.NO_HIGH_SCORE) || _isGameOverM)) {
 			LoadMainMenuOrShowAd();
 		}
 		else {
@@ -239,7 +239,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 		_isGameOverM = true;
 		gameManagerM.Paused = true;
 		
-		if (Common_OnlinePlay.Instance.IsLoggedIn || (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == -1)) {
+		if (Common_OnlinePlay.Instance.IsLoggedIn || (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) == Common_StaticData.HighScoreReferences.NO_HIGH_SCORE)) {
 			ShowGameOverNotification();
 		}
 		else {
@@ -265,7 +265,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			
 			Common_OnlinePlay.Instance.ReportOnlineHighScore(gameManagerM.CurrentScore.scoreM, additionalEntryInformation);
 			
-			if (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) != -1) {
+			if (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) != Common_StaticData.HighScoreReferences.NO_HIGH_SCORE) {
 				Common_HighScores.Common_ScoreEntry tempCommon_ScoreEntry = new Common_HighScores.Common_ScoreEntry(Common_OnlinePlay.Instance.UserName, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM);
 	
 				_highScoresM.AddLocalHighScore(tempCommon_ScoreEntry);
@@ -280,7 +280,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			LoadMainMenuOrShowAd();
 		}
 		else {
-			_highScorePlayerNameM = (string)Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs("HighScorePreviousPlayerName", "Player");
+			_highScorePlayerNameM = Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_PREVIOUS_PLAYER_NAME_KEY_STRING, Common_StaticData.HighScoreReferences.GENERIC_PLAYER_NAME);
 			_highScoreIndexM = _highScoresM.IsLocalHighScore(gameManagerM.CurrentScore);
 			_highScoreScrollPositionM = new Vector2(0.0f, Common_StaticData.MiscellaneousGameSizes.FromYCoordToScreenYCoord(_highScoreIndexM * SCORE_LINE_HEIGHT));
 			_localHighScoresShownM = true;
@@ -309,11 +309,11 @@ public class SP_TransitionHandler : MonoBehaviour {
 	public void OnlinePlayStatusCheck() {
 		if (Common_OnlinePlay.Instance.IsLoggedIn) {
 			loginIconImageM.GetComponent<Image>().sprite = loginSpriteM;
-			loginTextM.text = string.Format("Signed in as {0}.{1}", Common_OnlinePlay.Instance.UserName, string.Empty);
+			loginTextM.text = string.Format(Common_StaticData.MiscellaneousGameSettings.LOGGED_IN_MESSAGE_FORMAT, Common_OnlinePlay.Instance.UserName, string.Empty);
 		}
 		else {
 			loginIconImageM.GetComponent<Image>().sprite = logoutSpriteM;
-			loginTextM.text = string.Format("Not signed in.{0}", string.Empty);
+			loginTextM.text = string.Format(Common_StaticData.MiscellaneousGameSettings.LOGGED_OUT_MESSAGE_FORMAT, string.Empty);
 		}
 	}
 	
@@ -427,10 +427,10 @@ public class SP_TransitionHandler : MonoBehaviour {
 
 	///////////////////////////////////////////////////////////////////////////
 	private IEnumerator LoadMainMenuSceneInternal() {
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(Common_StaticData.SoundsReferences.SOUNDS_WAIT_S);
 		
 		PrepLeaveScene();
-		SceneManager.LoadScene("MainMenu");
+		SceneManager.LoadScene(Common_StaticData.Levels.MAIN_MENU);
 	}
 	
 	///////////////////////////////////////////////////////////////////////////

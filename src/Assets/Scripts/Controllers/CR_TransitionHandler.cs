@@ -120,9 +120,9 @@ public class CR_TransitionHandler : MonoBehaviour
     // Load the Main Menu scene
     private IEnumerator LoadMainMenuSceneInternal()
     {
-        yield return new WaitForSeconds(.5f);
+        yield return new WaitForSeconds(Common_StaticData.SoundsReferences.SOUNDS_WAIT_S);
         Common_AdManager.Instance.CleanBanner();
-        SceneManager.LoadScene("MainMenu");
+        SceneManager.LoadScene(Common_StaticData.Levels.MAIN_MENU);
 
     }
 

@@ -25,7 +25,7 @@ public sealed class Common_HighScores
 	//Create highscore object and populate it with the stored data
 	public Common_HighScores()
 	{
-		_scoresM = new Common_HighScores.Common_ScoreEntry[10];
+		_scoresM = new Common_HighScores.Common_ScoreEntry[Common_StaticData.HighScoreReferences.LOCAL_HIGH_SCORES_NUM_ENTRIES];
 		InitializeLocalHighScores();
 	}
 	
@@ -33,9 +33,9 @@ public sealed class Common_HighScores
 	{
 		for (int i = 0; i < _scoresM.Length; i++)
         {
-		    _scoresM[i] = new Common_HighScores.Common_ScoreEntry(Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs("LocalHighScorePlayerName" + i, "Not set"),
-                                                                     Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs("LocalHighScorePlayerScore" + i, 0),
-                                                                     Common_StaticData.PlayerPrefsSettings.GetFloatPlayerPrefs("LocalHighScorePlayTime" + i, 0));
+		    _scoresM[i] = new Common_HighScores.Common_ScoreEntry(Common_StaticData.PlayerPrefsSettings.GetStringPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_NAME_KEY_PREFIX_STRING + i, Common_StaticData.HighScoreReferences.DEFAULT_PLAYER_NAME),
+                                                                     Common_StaticData.PlayerPrefsSettings.GetIntPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_SCORE_KEY_PREFIX_INT + i, Common_StaticData.HighScoreReferences.DEFAULT_SCORE),
+                                                                     Common_StaticData.PlayerPrefsSettings.GetFloatPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_TIME_KEY_PREFIX_FLOAT + i, Common_StaticData.HighScoreReferences.DEFAULT_PLAY_TIME));
         }
 	}
 	
@@ -56,9 +56,9 @@ public sealed class Common_HighScores
     {
 		for (int i = 0; i < _scoresM.Length; i++)
         {
-            PlayerPrefs.DeleteKey("LocalHighScorePlayerName" + i);
-            PlayerPrefs.DeleteKey("LocalHighScorePlayerScore" + i);
-            PlayerPrefs.DeleteKey("LocalHighScorePlayTime" + i);
+            PlayerPrefs.DeleteKey(Common_StaticData.PlayerPrefsSettings.HS_NAME_KEY_PREFIX_STRING + i);
+            PlayerPrefs.DeleteKey(Common_StaticData.PlayerPrefsSettings.HS_SCORE_KEY_PREFIX_INT + i);
+            PlayerPrefs.DeleteKey(Common_StaticData.PlayerPrefsSettings.HS_TIME_KEY_PREFIX_FLOAT + i);
         }
 
         InitializeLocalHighScores();
@@ -78,13 +78,13 @@ public sealed class Common_HighScores
             }
         }
 		
-		return -1;
+		return Common_StaticData.HighScoreReferences.NO_HIGH_SCORE;
 	}
 	
 	//Add new high score
 	public void AddLocalHighScore(Common_HighScores.Common_ScoreEntry thisScore)
 	{
-		if (IsLocalHighScore(thisScore) == -1)
+		if (IsLocalHighScore(thisScore) == Common_StaticData.HighScoreReferences.NO_HIGH_SCORE)
         {
 			return;
         }
@@ -108,9 +108,9 @@ public sealed class Common_HighScores
 		{
             if (_scoresM[i].scoreM != 0)
             {
-                Common_StaticData.PlayerPrefsSettings.SetStringPlayerPrefs("LocalHighScorePlayerName" + i, _scoresM[i].playerNameM);
-                Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs("LocalHighScorePlayerScore" + i, _scoresM[i].scoreM);
-                Common_StaticData.PlayerPrefsSettings.SetFloatPlayerPrefs("LocalHighScorePlayTime" + i, _scoresM[i].playTimeM);
+                Common_StaticData.PlayerPrefsSettings.SetStringPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_NAME_KEY_PREFIX_STRING + i, _scoresM[i].playerNameM);
+                Common_StaticData.PlayerPrefsSettings.SetIntPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_SCORE_KEY_PREFIX_INT + i, _scoresM[i].scoreM);
+                Common_StaticData.PlayerPrefsSettings.SetFloatPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_TIME_KEY_PREFIX_FLOAT + i, _scoresM[i].playTimeM);
             }
             else
             {
@@ -118,7 +118,7 @@ public sealed class Common_HighScores
             }
 		}
 
-        Common_StaticData.PlayerPrefsSettings.SetStringPlayerPrefs("HighScorePreviousPlayerName", thisScore.playerNameM);
+        Common_StaticData.PlayerPrefsSettings.SetStringPlayerPrefs(Common_StaticData.PlayerPrefsSettings.HS_PREVIOUS_PLAYER_NAME_KEY_STRING, thisScore.playerNameM);
 	}
 
 }
