@@ -156,26 +156,24 @@ public sealed class Common_StaticData {
 
       // ---
       public static int FromXCoordToScreenXCoord(float xCoord) {
-         return (int)(Screen.width * (xCoord / (float)SCREEN_X_SIZE));
+         return (int)(Screen.width * (xCoord / SCREEN_X_SIZE));
       }
 
       // ---
       public static int FromYCoordToScreenYCoord(float yCoord) {
-         return (int)(Screen.height * (yCoord / (float)SCREEN_Y_SIZE));
+         return (int)(Screen.height * (yCoord / SCREEN_Y_SIZE));
       }
 
       // ---
       public static Vector2 GetPositionAtScreenCoordFullScreenParent(Vector2 screenCoords, GameObject objectToPut) {
          RectTransform rectToPutTransform = objectToPut.GetComponent<RectTransform>();
-         Vector2 position = new Vector2(screenCoords.x + (rectToPutTransform.pivot.x - REFERENCE_PIVOT) * rectToPutTransform.sizeDelta.x * rectToPutTransform.localScale.x,
-                                        screenCoords.y - (REFERENCE_PIVOT - rectToPutTransform.pivot.y) * rectToPutTransform.sizeDelta.y * rectToPutTransform.localScale.y);
-         return position;
+         return new Vector2(screenCoords.x + (rectToPutTransform.pivot.x - REFERENCE_PIVOT) * rectToPutTransform.sizeDelta.x * rectToPutTransform.localScale.x,
+                            screenCoords.y - (REFERENCE_PIVOT - rectToPutTransform.pivot.y) * rectToPutTransform.sizeDelta.y * rectToPutTransform.localScale.y);
       }
 
       // ---
       public static Vector2 GetLocalPositionAtScreenCoordFullScreenParent(Vector2 screenCoords) {
-         Vector2 localPosition = new Vector2(screenCoords.x - SCREEN_X_SIZE / 2, screenCoords.y + WQHD_PLUS_Y_SIZE / 2);
-         return localPosition;
+         return new Vector2(screenCoords.x - SCREEN_X_SIZE / 2, screenCoords.y + WQHD_PLUS_Y_SIZE / 2);
       }
    }
 

@@ -186,7 +186,7 @@ public sealed class SP_DefaultAirplane
 
                     OnInquireLocalPosition(npair);
 
-                    if (npair.CompatiblePair == false && leftMovingPossibilityTested && downLeftMovingPossibilityTested && downMovingPossibilityTested && downRightMovingPossibilityTested && rightMovingPossibilityTested == true)
+                    if (npair.CompatiblePair == false && leftMovingPossibilityTested && downLeftMovingPossibilityTested && downMovingPossibilityTested && downRightMovingPossibilityTested && rightMovingPossibilityTested)
                     {
                         npair = _currentPositionM;
                         break;

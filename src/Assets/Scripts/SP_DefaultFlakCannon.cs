@@ -46,7 +46,7 @@ public sealed class SP_DefaultFlakCannon {
 	bool _wasFiringM = false;
 	float _currentPlayTimeM = 0.0f;
 	float _initialFirePlayTimeM = 0.0f;
-	float _finalFirePlayTimeM = 0.0f - 0.01f;
+	float _finalFirePlayTimeM = -0.01f;
 	float _reloadPlayTimeM = 0.0f;
 
 	Common_SoundsHandler _soundHandlerM = null;

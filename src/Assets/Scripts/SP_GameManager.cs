@@ -131,7 +131,7 @@ public sealed class SP_GameManager : MonoBehaviour
             if (Input.touchCount > 0)
             {
                 Touch t = Input.GetTouch(0);
-                Vector2 pos = Input.GetTouch(0).position;
+                Vector2 pos = t.position;
                 _currentClickM = new Vector2(Common_StaticData.MiscellaneousGameSizes.FromScreenXCoordToNormalizedXCoord(pos.x), -1 * (Common_StaticData.MiscellaneousGameSizes.SCREEN_Y_SIZE - Common_StaticData.MiscellaneousGameSizes.FromScreenYCoordToNormalizedYCoord(pos.y)));
                 switch (t.phase)
                 {
@@ -344,8 +344,7 @@ public sealed class SP_GameManager : MonoBehaviour
                 _pausedM = value;
                 if (_pausedM)
                 {
-                    float currentTime = Time.time;
-                    _playTimeM += currentTime - _lastUpdateTimeM;
+                    _playTimeM += Time.time - _lastUpdateTimeM;
                     _lastUpdateTimeM = 0;
                     SaveProgress();
                 }
@@ -427,27 +426,27 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void FlakBatteryStatusChange(uint status)
     {
-        if ((uint)(SP_FlakBattery.Status.STANDBY) == (status & (uint)(SP_FlakBattery.Status.STANDBY)))
+        if (SP_FlakBattery.Status.STANDBY == (status & SP_FlakBattery.Status.STANDBY))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_STANDBY_TEXT, FLAK_STATUS_STANDBY_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.Status.ROTATING) == (status & (uint)(SP_FlakBattery.Status.ROTATING)))
+        else if (SP_FlakBattery.Status.ROTATING == (status & SP_FlakBattery.Status.ROTATING))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_ROTATING_TEXT, FLAK_STATUS_ROTATING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.Status.READY_TO_FIRE) == (status & (uint)(SP_FlakBattery.Status.READY_TO_FIRE)))
+        else if (SP_FlakBattery.Status.READY_TO_FIRE == (status & SP_FlakBattery.Status.READY_TO_FIRE))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_READY_TO_FIRE_TEXT, FLAK_STATUS_READY_TO_FIRE_COLOR, true);
         }
-        else if ((uint)(SP_FlakBattery.Status.FIRING) == (status & (uint)(SP_FlakBattery.Status.FIRING)))
+        else if (SP_FlakBattery.Status.FIRING == (status & SP_FlakBattery.Status.FIRING))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_FIRING_TEXT, FLAK_STATUS_FIRING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.Status.RELOADING) == (status & (uint)(SP_FlakBattery.Status.RELOADING)))
+        else if (SP_FlakBattery.Status.RELOADING == (status & SP_FlakBattery.Status.RELOADING))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_RELOADING_TEXT, FLAK_STATUS_RELOADING_COLOR, false);
         }
-        else if ((uint)(SP_FlakBattery.Status.AIMED) == (status & (uint)(SP_FlakBattery.Status.AIMED)))
+        else if (SP_FlakBattery.Status.AIMED == (status & SP_FlakBattery.Status.AIMED))
         {
             SetFireButtonTextAndColor(FLAK_STATUS_AIMED_TEXT, FLAK_STATUS_AIMED_COLOR, false);
         }
@@ -531,29 +530,29 @@ public sealed class SP_GameManager : MonoBehaviour
     {
         if (SP_FlakAmmoMagazine.BulletTypesEnum.DEFAULT == _flakAmmoMagazineM.CurrentBulletsType)
         {
-            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(0.8f, 0, 0);
         }
         else
         {
-            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+            defaultFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 0.8f, 0);
         }
 
         if (SP_FlakAmmoMagazine.BulletTypesEnum.FAST == _flakAmmoMagazineM.CurrentBulletsType)
         {
-            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(0.8f, 0, 0);
         }
         else if (fastFlakBulletsButtonM.enabled)
         {
-            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+            fastFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 0.8f, 0);
         }
 
         if (SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES == _flakAmmoMagazineM.CurrentBulletsType)
         {
-            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(1 * 0.8f, 0, 0);
+            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(0.8f, 0, 0);
         }
         else if (HEFlakBulletsButtonM.enabled)
         {
-            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 1 * 0.8f, 0);
+            HEFlakBulletsButtonM.GetComponent<Image>().color = new Color(0, 0.8f, 0);
         }
     }
 

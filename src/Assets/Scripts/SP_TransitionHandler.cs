@@ -56,9 +56,6 @@ public class SP_TransitionHandler : MonoBehaviour {
 	
 	///////////////////////////////////////////////////////////////////////////
 	void Start() {
-		foreach (Button button in bulletTypesButtonsM) {
-		}
-		
 		endPlayCanvasM.enabled = false;
 		localHighScoresCanvasM.enabled = false;
 		
@@ -220,9 +217,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			endPlayCanvasM.enabled = false;
 			localHighScoresCanvasM.enabled = false;
 			
-			Common_HighScores.Common_ScoreEntry tempCommon_ScoreEntry = new Common_HighScores.Common_ScoreEntry(_highScorePlayerNameM, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM);
-			
-			_highScoresM.AddLocalHighScore(tempCommon_ScoreEntry);
+			_highScoresM.AddLocalHighScore(new Common_HighScores.Common_ScoreEntry(_highScorePlayerNameM, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM));
 	
 			if (_isGameOverM) {
 				ShowGameOverNotification();
@@ -266,9 +261,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 			Common_OnlinePlay.Instance.ReportOnlineHighScore(gameManagerM.CurrentScore.scoreM, additionalEntryInformation);
 			
 			if (_highScoresM.IsLocalHighScore(gameManagerM.CurrentScore) != Common_StaticData.HighScoreReferences.NO_HIGH_SCORE) {
-				Common_HighScores.Common_ScoreEntry tempCommon_ScoreEntry = new Common_HighScores.Common_ScoreEntry(Common_OnlinePlay.Instance.UserName, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM);
-	
-				_highScoresM.AddLocalHighScore(tempCommon_ScoreEntry);
+				_highScoresM.AddLocalHighScore(new Common_HighScores.Common_ScoreEntry(Common_OnlinePlay.Instance.UserName, gameManagerM.CurrentScore.scoreM, gameManagerM.CurrentScore.playTimeM));
 			}
 		}
 	}
