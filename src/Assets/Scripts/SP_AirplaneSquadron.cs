@@ -57,8 +57,8 @@ public sealed class SP_AirplaneSquadron
 			_airplanesM[ i ] = new SP_DefaultAirplane( init, false );
 
 			_airplanesM[ i ].OnInquireLocalPosition += delegate( RadarScopeAndLocalPositionPair radarScopeGridCoords ) {
-				foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-					if( ( ( eachPlaneM != null ) && ( eachPlaneM.IsOccupyingRadarScopeGridCoords( radarScopeGridCoords.RadarScopeGridCoords ) ) ) ) {
+				foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+					if( ( ( eachPlane != null ) && ( eachPlane.IsOccupyingRadarScopeGridCoords( radarScopeGridCoords.RadarScopeGridCoords ) ) ) ) {
 						radarScopeGridCoords.CompatiblePair = false;
 						return;
 					}
@@ -83,9 +83,9 @@ public sealed class SP_AirplaneSquadron
 		ActivatePlanesAtNewRadarSweep( maxActiveAirplanes );
 
 		// check all the airplanes we got -- some just switched to an active state
-		foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-			if( eachPlaneM != null ) {
-				eachPlaneM.SetCourseAtNewRadarSweep( );
+		foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+			if( eachPlane != null ) {
+				eachPlane.SetCourseAtNewRadarSweep( );
 			}
 		}
 	}
@@ -93,9 +93,9 @@ public sealed class SP_AirplaneSquadron
 	// airplane crossing into new point on the screen - called many times within one radar sweep
 	public void RadarSweepNewPosition( int position )
 	{
-		foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-			if( eachPlaneM != null ) {
-				eachPlaneM.RadarSweepNewPosition( position );
+		foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+			if( eachPlane != null ) {
+				eachPlane.RadarSweepNewPosition( position );
 			}
 		}
 	}
@@ -103,10 +103,10 @@ public sealed class SP_AirplaneSquadron
 	public int CheckImpact( SP_FlakBattery.FlakImpactStatus impact )
 	{
 		int retVal = 0;
-		foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
+		foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
 			// we hit it and destroyed it
-			if( eachPlaneM != null ) {
-				retVal += ( eachPlaneM.CheckImpact( impact ) ? 1 : 0 );
+			if( eachPlane != null ) {
+				retVal += ( eachPlane.CheckImpact( impact ) ? 1 : 0 );
 			}
 		}
 
@@ -120,19 +120,19 @@ public sealed class SP_AirplaneSquadron
 		int currentActive = 0;
 		int onStart = 0;
 
-		foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-			if( eachPlaneM != null ) {
-				currentActive += ( eachPlaneM.IsActive ? 1 : 0 );
+		foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+			if( eachPlane != null ) {
+				currentActive += ( eachPlane.IsActive ? 1 : 0 );
 			}
 		}
 
-		foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-			if( eachPlaneM != null ) {
-				if( eachPlaneM.NextPosition != null ) {
-					onStart += ( eachPlaneM.NextPosition.RadarScopeGridCoords.y == 0 ? 1 : 0 );
+		foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+			if( eachPlane != null ) {
+				if( eachPlane.NextPosition != null ) {
+					onStart += ( eachPlane.NextPosition.RadarScopeGridCoords.y == 0 ? 1 : 0 );
 				}
-				if( eachPlaneM.CurrentPosition != null ) {
-					onStart += ( eachPlaneM.CurrentPosition.RadarScopeGridCoords.y == 0 ? 1 : 0 );
+				if( eachPlane.CurrentPosition != null ) {
+					onStart += ( eachPlane.CurrentPosition.RadarScopeGridCoords.y == 0 ? 1 : 0 );
 				}
 			}
 		}
@@ -151,11 +151,11 @@ public sealed class SP_AirplaneSquadron
 		
 		if( 0 < howManyToActivate ) {
 			int activationCounter = 0;
-			foreach( SP_DefaultAirplane eachPlaneM in _airplanesM ) {
-				if( eachPlaneM != null ) {
-					if( !eachPlaneM.IsActive ) {
+			foreach( SP_DefaultAirplane eachPlane in _airplanesM ) {
+				if( eachPlane != null ) {
+					if( !eachPlane.IsActive ) {
 						// reactivate
-						eachPlaneM.Activate( );
+						eachPlane.Activate( );
 						++activationCounter;
 						if( howManyToActivate <= activationCounter ) {
 							break;
