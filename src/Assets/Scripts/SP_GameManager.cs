@@ -496,8 +496,8 @@ public sealed class SP_GameManager : MonoBehaviour
 
     private void InitFlakBulletsButtons()
     {
-        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.FAST, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.FAST), -1));
-        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES), -1));
+        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.FAST, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.FAST), SP_FlakAmmoMagazine.AmmoQtyUpdate.CREDIT_INFO_NOT_INCLUDED));
+        UpdateFlakBulletsButtonAtQtyChange(new SP_FlakAmmoMagazine.AmmoQtyUpdate(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES, _flakAmmoMagazineM.GetBulletsQty(SP_FlakAmmoMagazine.BulletTypesEnum.HIGH_EXPLOSIVES), SP_FlakAmmoMagazine.AmmoQtyUpdate.CREDIT_INFO_NOT_INCLUDED));
         UpdateFlakBulletsButtonAtTypeChange();
     }
 
