@@ -120,6 +120,9 @@ public class GameTests : HostTest
 
         Play("tap 1392 1480", "wait 0.5");
         Assert.Equal("flakBattery rotation z=335.28", Line("flakBattery"));
+
+        Play("tap 720 1232", "wait 0.3", "tap 720 1232", "wait 2.5", "tap 48 2192");
+        Assert.EndsWith("cannonFire, missExplosion, rotatingTurret", Line("sounds:"));
     }
 
     [Fact]
@@ -185,6 +188,12 @@ public class GameTests : HostTest
         Play("press SP_GameManager.SelectFastFlakBullets", "tap 720 2192", "wait 0.5", "press SP_GameManager.TryFire", "wait 0.5");
         Assert.StartsWith("SP_DefaultFlakCannon.explosion_GeneratedImage sprite=missExplosion", Line("SP_DefaultFlakCannon.explosion"));
         Assert.Equal("fastBulletsButton: 9x / High Speed color=RGB(0.8, 0, 0)", Line("fastBulletsButton"));
+
+        // A slow frame: the fast bullet to the bottom cell lands before the next Update.
+        Play("wait 2", "tap 720 368", "wait 0.5");
+        Time.time += 0.1f;
+        Play("press SP_GameManager.TryFire", "wait 0.5");
+        Assert.EndsWith("cannonFire, missExplosion", Line("sounds:"));
 
         Play("press SP_GameManager.SelectDefaultFlakBullets", "wait 2", "tap 720 2000", "wait 0.5", "press SP_GameManager.TryFire", "wait 0.5");
         Assert.StartsWith("SP_DefaultFlakCannon.defaultBullet_GeneratedImage", Line("SP_DefaultFlakCannon.defaultBullet"));

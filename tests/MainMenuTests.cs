@@ -36,7 +36,7 @@ public class MainMenuTests : HostTest
         Assert.Contains("analytics: InvalidScreenAspectRatio ScreenWidth=1000 ScreenHeight=1000", unsupported);
 
         string supported = RunHost("show\n", "--screen", "1080x2160");
-        Assert.Contains("[MainMenuCanvas] (1440, 2872)", supported);
+        Assert.Contains("[MainMenuCanvas] (1440, 2880)", supported);
         Assert.DoesNotContain("InvalidScreenRatio", supported);
     }
 

@@ -3,6 +3,7 @@
 // creates the objects, calls the scripts and steps their coroutines.
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -116,6 +117,7 @@ namespace UnityEngine
     {
         internal readonly IEnumerator RoutineM;
         internal float WakeTimeM;
+        internal string MethodNameM;
 
         internal Coroutine(IEnumerator routine)
         {
@@ -135,9 +137,18 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(string methodName)
         {
-            _coroutinesM.RemoveAll(coroutine => coroutine.RoutineM == routine);
+            IEnumerator routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, null);
+            Coroutine coroutine = StartCoroutine(routine);
+            coroutine.MethodNameM = methodName;
+            return coroutine;
+        }
+
+        // Stops the coroutines that StartCoroutine started by that method's name.
+        public void StopCoroutine(string methodName)
+        {
+            _coroutinesM.RemoveAll(coroutine => coroutine.MethodNameM == methodName);
         }
 
         // For the host: resumes each coroutine whose wait is over, as Unity does after Update.

@@ -191,6 +191,11 @@ namespace UnityEngine
             return Result<T>(_classNameM + "." + fieldName);
         }
 
+        // No Java reference is held here, so there is nothing to release.
+        public void Dispose()
+        {
+        }
+
         public override string ToString()
         {
             return _classNameM;

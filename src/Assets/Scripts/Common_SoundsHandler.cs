@@ -96,6 +96,7 @@ public class Common_SoundsHandler : MonoBehaviour {
             if (soundsSourceM.isPlaying)
             {
                 soundsSourceM.Stop();
+                _isPlayingRotatingTurretSound = false;
             }
             soundsSourceM.PlayOneShot(cannonFireSoundM, SoundNormalizer.NormalizeDb(_soundsVolumeM));
          }
@@ -108,6 +109,7 @@ public class Common_SoundsHandler : MonoBehaviour {
             if (soundsSourceM.isPlaying)
             {
                 soundsSourceM.Stop();
+                _isPlayingRotatingTurretSound = false;
             }
             soundsSourceM.PlayOneShot(bulletHitExplosionSoundM, SoundNormalizer.NormalizeDb(_soundsVolumeM));
          }
@@ -120,6 +122,7 @@ public class Common_SoundsHandler : MonoBehaviour {
             if (soundsSourceM.isPlaying)
             {
                 soundsSourceM.Stop();
+                _isPlayingRotatingTurretSound = false;
             }
             soundsSourceM.PlayOneShot(bulletMissExplosionSoundM, SoundNormalizer.NormalizeDb(_soundsVolumeM));
          }
@@ -132,6 +135,7 @@ public class Common_SoundsHandler : MonoBehaviour {
              if (soundsSourceM.isPlaying)
              {
                  soundsSourceM.Stop();
+                 _isPlayingRotatingTurretSound = false;
              }
              soundsSourceM.PlayOneShot(aircraftBombingSoundM, SoundNormalizer.NormalizeDb(_soundsVolumeM));
          }

@@ -127,7 +127,7 @@ public sealed class Common_StaticData {
       // WQHP (standard)
       private const int WQHD_Y_SIZE = 2560;
       private const int WQHD_PLUS_Y_SIZE = 2960;
-      private const float FHD_PLUS_TO_WQHD_PLUS = 1.33f; // 1440.0f / 1080.0f
+      private const float FHD_PLUS_TO_WQHD_PLUS = 1440.0f / 1080.0f;
       private const float HD_PLUS_TO_WQHD_PLUS = 2.0f; // 1440.0f / 720.0f
 
       private const int WQHD_X_SIZE = 1440;

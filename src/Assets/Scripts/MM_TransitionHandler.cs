@@ -72,9 +72,9 @@ public class MM_TransitionHandler : MonoBehaviour
 		Common_OnlinePlay.Instance.OnNewLoginStatus += this.OnLoginStatusChanged;
 
 		if( !_MMPreviouslyLoadedM ) {
-			StartCoroutine( LazyAnalyticsInternal( ) );
-			StartCoroutine( LazyOnlineHighScoresInternal( ) );
-			StartCoroutine( LazyBannerAdsInternal( ) );
+			StartCoroutine( nameof( LazyAnalyticsInternal ) );
+			StartCoroutine( nameof( LazyOnlineHighScoresInternal ) );
+			StartCoroutine( nameof( LazyBannerAdsInternal ) );
 		}
 		else {
 			Common_Analytics.Instance.AnalyticsAppStarted( );
@@ -245,9 +245,9 @@ public class MM_TransitionHandler : MonoBehaviour
 
 	public void PrepLeaveScene( )
 	{
-		StopCoroutine( LazyAnalyticsInternal( ) );
-		StopCoroutine( LazyOnlineHighScoresInternal( ) );
-		StopCoroutine( LazyBannerAdsInternal( ) );
+		StopCoroutine( nameof( LazyAnalyticsInternal ) );
+		StopCoroutine( nameof( LazyOnlineHighScoresInternal ) );
+		StopCoroutine( nameof( LazyBannerAdsInternal ) );
 		Common_AdManager.Instance.CleanBanner( );
 		Common_OnlinePlay.Instance.OnNewLoginStatus -= this.OnLoginStatusChanged;
 		Common_OnlinePlay.Instance.OnHighScoresUIExit -= this.ExitOnlinePlayUI;
@@ -405,14 +405,19 @@ public class MM_TransitionHandler : MonoBehaviour
 		Common_Analytics.Instance.AnalyticsShare( );
 		AndroidJavaClass intentClass = new AndroidJavaClass( "android.content.Intent" );
 		AndroidJavaObject intentObject = new AndroidJavaObject( "android.content.Intent" );
-		intentObject.Call<AndroidJavaObject> ( "setAction" , intentClass.GetStatic<string> ( "ACTION_SEND" ) );
-		intentObject.Call<AndroidJavaObject> ( "setType" , "text/plain" );
-		intentObject.Call<AndroidJavaObject> ( "putExtra" , intentClass.GetStatic<string> ( "EXTRA_SUBJECT" ) , SHARE_HEADER );
-		intentObject.Call<AndroidJavaObject> ( "putExtra" , intentClass.GetStatic<string> ( "EXTRA_TEXT" ) , SHARE_BODY );
+		intentObject.Call<AndroidJavaObject> ( "setAction" , intentClass.GetStatic<string> ( "ACTION_SEND" ) ).Dispose( );
+		intentObject.Call<AndroidJavaObject> ( "setType" , "text/plain" ).Dispose( );
+		intentObject.Call<AndroidJavaObject> ( "putExtra" , intentClass.GetStatic<string> ( "EXTRA_SUBJECT" ) , SHARE_HEADER ).Dispose( );
+		intentObject.Call<AndroidJavaObject> ( "putExtra" , intentClass.GetStatic<string> ( "EXTRA_TEXT" ) , SHARE_BODY ).Dispose( );
 		AndroidJavaClass unity = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
 		AndroidJavaObject jChooser = intentClass.CallStatic<AndroidJavaObject> ( "createChooser", intentObject, "Share Via" );
 		AndroidJavaObject currentActivity = unity.GetStatic < AndroidJavaObject > ( "currentActivity" );
 		currentActivity.Call ( "startActivity", jChooser );
+		currentActivity.Dispose( );
+		jChooser.Dispose( );
+		unity.Dispose( );
+		intentObject.Dispose( );
+		intentClass.Dispose( );
 	}
 	
 	public void RateGame( )

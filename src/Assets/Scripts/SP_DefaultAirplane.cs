@@ -43,7 +43,7 @@ public sealed class SP_DefaultAirplane
         _silhouettePrefabM = init.defaultPlaneSilhouettePrefabM;
         _silhouetteShadow1PrefabM = init.defaultPlaneSilhouetteShadow1PrefabM;
         _silhouetteShadow2PrefabM = init.defaultPlaneSilhouetteShadow2PrefabM;
-        _alsoShowShadowsM = false;
+        _alsoShowShadowsM = alsoShowShadows;
         InitPrefabs();
     }
 

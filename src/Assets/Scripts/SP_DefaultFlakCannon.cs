@@ -146,6 +146,7 @@ public sealed class SP_DefaultFlakCannon {
 		if(!CanFire){ return; }
 		_initialFirePlayTimeM = _currentPlayTimeM;
 		_finalFirePlayTimeM = _currentPlayTimeM;
+		_wasFiringM = true;
 		_reloadPlayTimeM = _currentPlayTimeM + Common_StaticData.MiscellaneousGameTimings.DEFAULT_FLAK_CANNON_RELOAD_TIME_S;
 		_crosshairM.GetComponent<Image>().sprite = _unavailableCrosshairSpriteM;
 		switch(bulletType){

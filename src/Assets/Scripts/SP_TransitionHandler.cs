@@ -119,7 +119,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	
 	///////////////////////////////////////////////////////////////////////////	
 	public void PrepInterstitial() {
-		StartCoroutine(PrepInterstitialInternal());
+		StartCoroutine(nameof(PrepInterstitialInternal));
 	}
 	
 	///////////////////////////////////////////////////////////////////////////	
@@ -131,7 +131,7 @@ public class SP_TransitionHandler : MonoBehaviour {
 	
 	///////////////////////////////////////////////////////////////////////////	
 	private void AdsCleanup() {
-		StopCoroutine(PrepInterstitialInternal());
+		StopCoroutine(nameof(PrepInterstitialInternal));
 		Common_AdManager.Instance.CleanInterstitial();
 		Common_AdManager.Instance.CleanBanner();
 		Common_AdManager.Instance.OnInterstitialAdClosed -= HandleOnInterstitialAdClosed;
