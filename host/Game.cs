@@ -66,7 +66,7 @@ public sealed class Game
                 GUI.TypedText = argument;
                 Frame();
                 return true;
-            case ("slide", 1):
+            case ("slide", 1) when Scene.Scripts.OfType<Common_SoundsButtonsHandler>().Any():
                 Script<Common_SoundsButtonsHandler>().soundsVolumeSliderM.value = numbers[0];
                 Script<Common_SoundsButtonsHandler>().UpdateSoundsVolume();
                 Frame();

@@ -90,6 +90,7 @@ public class MainMenuTests : HostTest
     public void J6_CreditsLinksOpenTheirAddressesAndBackReturns()
     {
         Play("press MM_TransitionHandler.ShowCredits", "wait 0.6");
+        Assert.False(Game.Run("slide 0.3"));
         string log = LogFrom(() => Play("press CR_TransitionHandler.OpenGIMPURL", "press CR_TransitionHandler.SendEmail", "press CR_TransitionHandler.GoBackToMainMenu", "wait 0.6"));
         Assert.Contains("open url: https://www.gimp.org", log);
         Assert.Contains("open url: mailto:contact@gamestudio.example?subject=Flak%20Defense", log);
